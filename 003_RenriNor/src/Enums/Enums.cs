@@ -1,0 +1,6 @@
+namespace RenriNor.Enums
+{
+    public class Enums
+    {
+    }
+}
