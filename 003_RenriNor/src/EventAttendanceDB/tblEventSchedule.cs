@@ -289,7 +289,7 @@ namespace RenriNor.EventAttendanceDB
                                                 "FROM eventSchedule es JOIN event e ON es.EventID = e.ID " +
                                                 "LEFT JOIN eventTag et ON e.ID = et.EventID " +
                                                 "LEFT JOIN attendee atn ON atn.DepartmentID = e.DepartmentID AND atn.ID = " + attendeeID +
-                                                " LEFT JOIN attendeeTag atnTag ON atnTag.TagID = et.TagID " +
+                                                " LEFT JOIN attendeeTag atnTag ON atnTag.TagID = et.TagID AND atnTag.AttendeeID = " + attendeeID + " " +
                                                 "/**where**/ ");
 
             builder.Where($"e.Status = 'Active'");
@@ -345,7 +345,7 @@ namespace RenriNor.EventAttendanceDB
                                                 "FROM eventSchedule es JOIN event e ON es.EventID = e.ID " +
                                                 "LEFT JOIN eventTag et ON e.ID = et.EventID " +
                                                 "LEFT JOIN attendee atn ON atn.DepartmentID = e.DepartmentID AND atn.ID = " + attendeeID +
-                                                " LEFT JOIN attendeeTag atnTag ON atnTag.TagID = et.TagID " +
+                                                " LEFT JOIN attendeeTag atnTag ON atnTag.TagID = et.TagID AND atnTag.AttendeeID = " + attendeeID + " " +
                                                 "/**where**/ ");
 
             builder.Where($"e.Status = 'Active'");
