@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using Dapper;
@@ -12,15 +13,17 @@ using Xunit;
 namespace EventAttendance.Tests
 {
     /// <summary>
-    /// A fresh database for one test class: a new folder made DataDirectory, holding
-    /// DB/EmployeeEvent.sqlite created from the schema that ships with RenriNor.
+    /// A fresh database for one test class: the DefaultFolderPath folder, emptied and made
+    /// DataDirectory, holding DB/EmployeeEvent.sqlite created from the schema that ships with RenriNor.
     /// </summary>
     public class TestDatabase : IDisposable
     {
-        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "eap-tests-" + Guid.NewGuid().ToString("N"));
+        public string Folder { get; } = Path.GetFullPath(ConfigurationManager.AppSettings["DefaultFolderPath"]);
 
         public TestDatabase()
         {
+            if (Directory.Exists(Folder))
+                Directory.Delete(Folder, true);
             Directory.CreateDirectory(Path.Combine(Folder, "DB"));
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             using (var conn = new SQLiteConnection("Data Source=" + Path.Combine(Folder, "DB", "EmployeeEvent.sqlite")))
