@@ -74,6 +74,7 @@ namespace EventAttendance
             // the trial state once the licence lookup has run.
             this.OnPropertyChanged("IsTrialVersion");
             WindowResizer wr = new WindowResizer(this);
+            NavigateAndClear(new EventCalenderViewList());
          
         }
           

@@ -1,5 +1,4 @@
 using RenriNor.Model;
-using RenriNor.Utils;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Controls;
@@ -16,6 +15,7 @@ namespace EventAttendance
         public MarkAttendanceWindow()
         {
             InitializeComponent();
+            frameMainPages.Navigate(new Pages.MarkAttendance());
         }
 
 

@@ -65,7 +65,7 @@ namespace EventAttendance {
         private void tbSearch_TextChanged(object sender, TextChangedEventArgs e) {
             if (tbSearch.Text.Trim().Length > 0) {
                 lbAttendees.Visibility = Visibility.Visible;
-                lbAttendees.ItemsSource = tblAttendee.get(isA: true, searchText: tbSearch.Text.Trim(), startInd: 0, recordCount: 100);
+                lbAttendees.ItemsSource = tblAttendee.get(deptId: null, tags: null, isActive: true, filterValue: tbSearch.Text.Trim(), pageNum: 0, pageSize: 100);
             } else {
                 lbAttendees.Visibility = Visibility.Collapsed;
                 lbAttendees.ItemsSource = null;
@@ -104,16 +104,16 @@ namespace EventAttendance {
         }
 
         /// <summary>
-        /// A single attendee skips the query. Sort and order are passed as the combo item text:
-        /// "Name"/"Department" and "ASC"/"DESC". Returns null after showing a message when nothing
+        /// A single attendee skips the query. Sort is the combo item's column (its Tag), order the
+        /// item text "ASC"/"DESC". Returns null after showing a message when nothing
         /// matches, so callers must check for null.
         /// </summary>
         private List<clsAttendee> getEmployeeToPrint(clsAttendee employee, long? deptId,long? tagId, DateTime? fromDate, DateTime? toDate) {
 
             List<clsAttendee> attendees = null;
             if(employee == null) {
-                attendees = tblAttendee.getAlledeesByDateRange(deptId, tagId, isA: true, sortBy: (cmbSortBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Content.ToString(),
-                    orderBy: (cmbOrderBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Content.ToString(), from: fromDate, to: toDate).ToList();
+                attendees = tblAttendee.getAlledeesByDateRange(deptId, tagId, isActive: true, sortByColumn: (cmbSortBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString(),
+                    orderBy: (cmbOrderBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Content.ToString(), fromDate: fromDate, toDate: toDate).ToList();
             } else {
                 attendees = new List<clsAttendee>();
                 attendees.Add(employee);

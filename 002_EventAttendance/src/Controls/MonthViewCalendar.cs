@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using EventAttendance.HelperClasses;
 using Microsoft.Windows.Controls;
 using RenriNor;
-using RenriNor.Helper;
 using RenriNor.Model;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -136,7 +135,7 @@ namespace EventAttendance.Controls
         {
             var source = (e as MouseButtonEventArgs).OriginalSource as FrameworkElement;
             var element = (clsEventSchedule)source.DataContext;
-            var clsEvent = EventAttendanceDB.tblEvent.getById(element.EventID);
+            var clsEvent = RenriNor.EventAttendanceDB.tblEvent.getById(element.EventID);
             ModalWithPage.ShowModalWithPage(new EventAttendance.Pages.EventAddEdit(clsEvent));
             // Reloads the month of the edited event's start, not the month on display.
             refreshMonths(new DateTime(element.StartTime.Year, element.StartTime.Month, 1));

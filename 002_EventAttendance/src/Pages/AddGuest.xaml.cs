@@ -6,7 +6,7 @@ using System.Data.SQLite;
 using System.Windows;
 using System.Windows.Controls;
 using RenriNor.Model;
-using WebEye.Controls.Wpf.WebCameraControl;
+using WebEye.Controls.Wpf;
 using log4net;
 using System.Linq;
 using RenriNor;

@@ -11,7 +11,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 
 using RenriNor.Model;
-using RenriNor;
+using EventAttendanceDB = RenriNor.EventAttendanceDB;
 using System.IO;
 using Xceed.Wpf.Toolkit;
 using EAPUtils;

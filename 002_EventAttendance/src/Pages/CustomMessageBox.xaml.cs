@@ -11,6 +11,8 @@ namespace EventAttendance.Pages
     {
         #region Class Members
 
+        public static class MessageType { public const int Warning = (int)eMessageBoxType.Warning; }
+
         private DlgViewModel _ViewModel;
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         public void OnPropertyChanged(string propertyName)

@@ -1,8 +1,6 @@
-using EventAttendance.Helpers;
 using EventAttendance.Pages;
-using RenriNor;
+using EventAttendanceDB = RenriNor.EventAttendanceDB;
 using RenriNor.Model;
-using ExcelCSVFileHelperClass;
 using MaterialDesignThemes.Wpf;
 using System;
 using System.Collections.Generic;

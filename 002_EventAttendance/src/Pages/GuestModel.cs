@@ -7,6 +7,7 @@ namespace EventAttendance.Pages
     /// </summary>
     public class GuestModel
     {
+        public int Id { get; set; }
         /// <summary>
         /// A row is saved only when both FirstName and LastName are non-empty.
         /// </summary>

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Data;
-using RenriNor;
+using EventAttendanceDB = RenriNor.EventAttendanceDB;
 using RenriNor.Model;
 using System.Windows.Threading;
 using System.Configuration;
@@ -195,7 +195,6 @@ namespace EventAttendance.Pages
 
                             if (!string.IsNullOrEmpty(sID))
                             {
-                                string strHex = HexStringToString(sID);
                                 abc = sID;
                                 // Controls must be touched on the UI thread. Invoke is
                                 // synchronous, so the whole Enter handler, including any modal it
@@ -839,7 +838,7 @@ namespace EventAttendance.Pages
                     PrintHelper.PrintHelper printHelper = new PrintHelper.PrintHelper(badge, GuestAttendee);
                     // The printer comes from the BadgePrinterName setting, separate from
                     // GlobalClass.PrinterName used for receipts.
-                    printHelper.printDoc(HideUI: false, Printer: ConfigurationManager.AppSettings["BadgePrinterName"]);
+                    printHelper.printDoc(IsShowDialog: false, PrinterName: ConfigurationManager.AppSettings["BadgePrinterName"]);
                 }
                 else
                 {

@@ -1,7 +1,5 @@
-using EventAttendance.Classes;
 using RenriNor;
 using RenriNor.EventAttendanceDB;
-using RenriNor.EventAttendanceDB.EventAttendanceProDB.Anmt;
 using Microsoft.Reporting.WinForms;
 using Microsoft.VisualBasic.FileIO;
 using System;
@@ -14,7 +12,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using static RenriNor.EAClasses;
 
 namespace EventAttendance.Pages
 {

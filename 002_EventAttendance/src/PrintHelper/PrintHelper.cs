@@ -328,8 +328,8 @@ namespace EventAttendance.PrintHelper
             paperSource.RawKind = (int)PaperSourceKind.Manual;
             printerSettings.DefaultPageSettings.PaperSource = paperSource;
 
-            // Only the PrintDialog prints; the printerSettings built above are not passed to it,
-            // so PrinterName reaches no printer here.
+            // Only the PrintDialog prints; without the dialog it prints to PrinterName when one is
+            // given, else to the default printer.
             PrintDialog printDialog = new System.Windows.Controls.PrintDialog();
             if (IsShowDialog)
             {
@@ -342,6 +342,8 @@ namespace EventAttendance.PrintHelper
             else
             {
                 printerSettings.PrinterName = PrinterName;
+                if (!string.IsNullOrEmpty(PrinterName))
+                    printDialog.PrintQueue = new System.Printing.PrintQueue(new System.Printing.LocalPrintServer(), PrinterName);
                 printDialog.PrintDocument(paginator, this._badge.name);
             }
         }

@@ -89,5 +89,11 @@ namespace RenriNor.Model
 
             return badge;
         }
+
+        // WPF units are 96 to the inch, so 2.54 cm is 96 px.
+        public static class PixelUnitFactor
+        {
+            public static double CmToPx(double cm) { return cm / 2.54 * 96; }
+        }
     }
 }

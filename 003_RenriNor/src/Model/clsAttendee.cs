@@ -28,6 +28,7 @@ namespace RenriNor.Model
         }
 
         public string SecondaryID { get { return AttendeeID; } }
+        public string EmployeeID { get { return AttendeeID; } }
         public string UniqueID { get { return EmailAddress; } }
 
         public string DepartmentName { get; set;  }

@@ -1,4 +1,4 @@
-namespace EAP_Badge.Properties {
+namespace EventAttendance.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

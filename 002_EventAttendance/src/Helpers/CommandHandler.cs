@@ -1,0 +1,32 @@
+using System;
+using System.Windows.Input;
+
+namespace EventAttendance
+{
+    /// <summary>
+    /// A command that runs an action; whether it can run is fixed when it is made.
+    /// </summary>
+    public class CommandHandler : ICommand
+    {
+        private readonly Action _action;
+        private readonly bool _canExecute;
+
+        public CommandHandler(Action action, bool canExecute)
+        {
+            _action = action;
+            _canExecute = canExecute;
+        }
+
+        public event EventHandler CanExecuteChanged { add { } remove { } }
+
+        public bool CanExecute(object parameter)
+        {
+            return _canExecute;
+        }
+
+        public void Execute(object parameter)
+        {
+            _action();
+        }
+    }
+}
