@@ -79,5 +79,17 @@ namespace EventAttendance.Tests
             Assert.All(guests, g => Assert.Equal("Hosting", g.HostFirstName));
             Assert.All(guests, g => Assert.Equal("GH1", g.BadgeID));
         }
+
+        [Fact]
+        public void ManualAttendanceListBindsItsSchedule()
+        {
+            var schedule = TestDatabase.AddEventWithSchedule("Listed", DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1));
+            TestDatabase.AddAttendee("Lisa", "Listed", "LS1");
+
+            // Rows cannot be mapped into clsEventAttendees under Mono (its photo is a WPF image),
+            // so this checks that the query runs: an unbound parameter fails in SQLite first.
+            var ex = Record.Exception(() => tblAttendee.listAttendeeByEventSchedule(schedule.ID, "FirstName asc", 1, 10, 1, ""));
+            Assert.False(ex is System.Data.SQLite.SQLiteException, ex?.Message);
+        }
     }
 }

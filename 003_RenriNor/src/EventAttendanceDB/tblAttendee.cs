@@ -592,7 +592,7 @@ namespace RenriNor.EventAttendanceDB
                                         "WHERE (SELECT COUNT(et.ID) FROM  eventTag et WHERE et.EventID = es.EventID) = 0 AND " +
                                               "(SELECT COUNT(e.DepartmentID) FROM event e WHERE es.EventID = e.ID) = 0 AND " +
                                               "es.ID = @EventScheduleID " + filter +
-                                              "ORDER BY atn.FirstName "+ (pageSize == 0 ? String.Empty : "LIMIT @take ") + ((pageNum - 1) > 0 ? "OFFSET @skip " : string.Empty), new { take = pageSize, skip = (pageNum - 1) * pageSize, EventScheduleId = eventScheduleId, Filter = filter, LastNameSearch = "%" + strSearchByLastName + "%" });
+                                              "ORDER BY atn.FirstName "+ (pageSize == 0 ? String.Empty : "LIMIT @take ") + ((pageNum - 1) > 0 ? "OFFSET @skip " : string.Empty), new { take = pageSize, skip = (pageNum - 1) * pageSize, EventScheduleID = eventScheduleId, Filter = filter, LastNameSearch = "%" + strSearchByLastName + "%" });
 
                 using (SQLiteConnection conn = BaseDB.getDefaultConnection())
                 {
