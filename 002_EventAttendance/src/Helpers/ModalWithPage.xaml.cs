@@ -27,6 +27,8 @@ namespace EventAttendance
         {
             ModalWithPage dlg = new ModalWithPage(page);
             dlg.Owner = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive && w != dlg);
+            // Without an owner (PasswordSetup and Login at start) the taskbar is the way back to it.
+            dlg.ShowInTaskbar = dlg.Owner == null;
             return dlg.ShowDialog();
         }
 

@@ -229,6 +229,10 @@ namespace EventAttendance.Pages
                     }
 
                     var attendee = _attendee;
+                    // Saving makes an inactive attendee active again, so the trial limit applies
+                    // as it does when adding.
+                    if (attendee.ID > 0 && !attendee.IsActive && Helper.CheckIfAttendeeLimitExceeded(true))
+                        return;
                     attendee.IsActive = true;
 
                     // A badge is generated only when none was entered, with length 8.

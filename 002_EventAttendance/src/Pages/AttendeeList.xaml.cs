@@ -130,7 +130,10 @@ namespace EventAttendance.Pages
             if (attendee == null)
                 return;
             ModalWithPage.ShowModalWithPage(new AttendeeAddEdit(attendee));
-            reloadIfModified();
+            // The dialog's bindings write into the row's own attendee, so the list is read again
+            // even after Cancel.
+            IsDataModified = false;
+            loadAttendees();
         }
 
         private void btnUploadImages_Click(object sender, RoutedEventArgs e)

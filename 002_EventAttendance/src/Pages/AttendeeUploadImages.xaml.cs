@@ -145,7 +145,7 @@ namespace EventAttendance.Pages
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-
+            (this.Tag as ModalWithPage).PageReturn(false);
         }
 
         /// <summary>

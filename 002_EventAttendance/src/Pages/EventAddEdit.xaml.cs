@@ -427,9 +427,9 @@ namespace EventAttendance.Pages
                                 {
                                     // When the copied entry would land past EndByDate, dt is moved
                                     // past EndByDate so the while loop ends.
-                                    if (objEventScheduleList[objEventScheduleList.Count - (x + j)].StartTime.AddDays(1 * 7) > EndByDate)
+                                    if (objEventScheduleList[objEventScheduleList.Count - (x + j)].StartTime.AddDays(7 * objEvent.RepeateAfter) > EndByDate)
                                     {
-                                        dt = objEventScheduleList[objEventScheduleList.Count - (x + j)].StartTime.AddDays(1 * 7);
+                                        dt = objEventScheduleList[objEventScheduleList.Count - (x + j)].StartTime.AddDays(7 * objEvent.RepeateAfter);
                                         break;
                                     }
 
@@ -457,9 +457,9 @@ namespace EventAttendance.Pages
 
                             // Handles the "nth weekday" case. It starts from the 1st of the month,
                             // moves forward to the first day matching the start's weekday, then
-                            // adds (week - 1) weeks. Example: start on the 15th, a Monday, gives
-                            // week 2. In a month whose 1st is a Wednesday, the first Monday is the
-                            // 6th, then 6 + 7 = 13th.
+                            // adds week weeks. Example: start on the 15th, a Monday, gives week 2
+                            // (the third Monday). In a month whose 1st is a Wednesday, the first
+                            // Monday is the 6th, then 6 + 14 = 20th.
                             if (objEvent.IsOnDateOfEachMonth == false)//jump formula for second monday in september
                             {
                                 day = new DateTime(day.Year, day.Month, 1);
@@ -476,7 +476,7 @@ namespace EventAttendance.Pages
 
                                 if (week > 0)
                                 {
-                                    day = day.AddDays(7 * (week - 1));
+                                    day = day.AddDays(7 * week);
                                 }
                             }
                             // Skips a month when the week shift carries the date into the next
@@ -650,12 +650,13 @@ namespace EventAttendance.Pages
                 txtRepeateAfterText.Text = "Year(s)";
         }
         /// <summary>
-        /// Integer division of the day of the month by 7. Days 1–6 give 0, 7–13 give 1, 14–20 give
-        /// 2, 28–31 give 4. The result indexes weekString and drives the monthly weekday jump.
+        /// The 0-based week of the month in which the day falls. Days 1–7 give 0, 8–14 give 1,
+        /// 15–21 give 2, 29–31 give 4. The result indexes weekString and drives the monthly
+        /// weekday jump.
         /// </summary>
         public static int Iso8601WeekNumber(DateTime dt)
         {
-            return dt.Day / 7;
+            return (dt.Day - 1) / 7;
         }
 
         private void dtpStartDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)

@@ -732,7 +732,12 @@ namespace EventAttendance.Pages
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            (Tag as ModalWithPage).PageReturn(false);   // closes the page
+            // In a ModalWithPage the page returns; in MarkAttendanceWindow (attendance-only mode)
+            // that window closes; in MainWindow's frame there is nothing to close.
+            if (Tag is ModalWithPage)
+                (Tag as ModalWithPage).PageReturn(false);   // closes the page
+            else if (Window.GetWindow(this) is MarkAttendanceWindow)
+                Window.GetWindow(this).Close();
         }
 
         /**

@@ -46,7 +46,8 @@ namespace EventAttendance.Pages
                 ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please enter user name and password."));
                 return;
             }
-            _userInfo.UserName = txtUserName.Text.Trim();
+            // Stored as typed, as Login compares it.
+            _userInfo.UserName = txtUserName.Text;
             _userInfo.Password = txtPassword.Password;
             _userInfo.ConfirmPassword = txtConfirmPassword.Password;
             if (_userInfo.Password != _userInfo.ConfirmPassword)
@@ -59,6 +60,8 @@ namespace EventAttendance.Pages
                 ApplicationSetup.update(_userInfo);
             else
                 ApplicationSetup.insert(_userInfo);
+            // PasswordVerification checks the password against the signed-in user name.
+            GlobalClass.UserName = _userInfo.UserName;
             ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "User name and password saved successfully."));
             (this.Tag as ModalWithPage).PageReturn(true);
         }

@@ -87,9 +87,9 @@ namespace EventAttendance.Pages
                 return;
             }
 
-            DateTime dtFromDate = Convert.ToDateTime(this.dtpFromDate.Text);
+            DateTime dtFromDate = this.dtpFromDate.SelectedDate.GetValueOrDefault();
 
-            DateTime dtToDate = Convert.ToDateTime(this.dtpToDate.Text);
+            DateTime dtToDate = this.dtpToDate.SelectedDate.GetValueOrDefault();
             // Adding a day and then taking one second away makes the end of the range inclusive.
             // Picking 5 March as the end date becomes 5 March 23:59:59, so events on the last day
             // are still included.
@@ -214,8 +214,8 @@ namespace EventAttendance.Pages
                 if (go)
                 {
                     string errormsg = string.Empty;
-                    // SelectedValue holds EventId through SelectedValuePath. Unboxing it with
-                    // (int) requires EventId to be an int.
+                    // SelectedValue holds the event's ID through SelectedValuePath. Unboxing it
+                    // with (int) requires ID to be an int.
                     det = ReportsClass.listTotalMemberReport((int)cmbEvents.SelectedValue, Convert.ToInt32(txtBadgeId.Text), ref errormsg).ToList();
                     if (!string.IsNullOrEmpty(errormsg))
                     {
