@@ -61,10 +61,10 @@ namespace EventAttendance.Tests
         public void GuestsAreRecordedCountedAndListed()
         {
             var schedule = TestDatabase.AddEventWithSchedule("Guest night", DateTime.Now.AddMinutes(-10), DateTime.Now.AddHours(1));
-            var host = TestDatabase.AddAttendee("Hosting", "Member", "GH1");
+            var host = TestDatabase.AddAttendee("Hosting", "Member", "GH1", email: "host@example.com");
             int attendance = (int)tblEventAttendance.insert(new clsEventAttendance { EventID = schedule.EventID, AttendeeID = (int)host.ID, EventScheduleID = schedule.ID, TimeIn = DateTime.Now });
             foreach (var name in new[] { "Gina", "Gus" })
-                tblEventGuestAttendence.add(new clsEventGuestAttendence { HostAttendeeID = (int)host.ID, EventID = schedule.EventID, EventScheduleID = schedule.ID, EventAttendenceId = attendance, FirstName = name, LastName = "Guest", CreatedOn = DateTime.Now });
+                tblEventGuestAttendence.add(new clsEventGuestAttendence { HostAttendeeID = (int)host.ID, EventID = schedule.EventID, EventScheduleID = schedule.ID, EventAttendenceId = attendance, FirstName = name, LastName = "Guest", EmailAddress = name.ToLower() + "@example.com", CreatedOn = DateTime.Now });
             tblEventGuestAttendence.add(ConnStr, new clsEventGuestAttendence { HostAttendeeID = (int)host.ID, EventID = schedule.EventID, EventScheduleID = schedule.ID + 1, EventAttendenceId = attendance, FirstName = "Earlier", CreatedOn = DateTime.Now.AddYears(-1) });
 
             Assert.Equal(new[] { "Gus", "Gina" }, tblEventGuestAttendence.GetGuestList(schedule.ID, host.ID).Select(g => g.FirstName));
@@ -78,6 +78,8 @@ namespace EventAttendance.Tests
             Assert.Equal(3, guests.Count);
             Assert.All(guests, g => Assert.Equal("Hosting", g.HostFirstName));
             Assert.All(guests, g => Assert.Equal("GH1", g.BadgeID));
+            var guest = Assert.Single(tblAttendee.getGuestAttendee(ConnStr, schedule.EventID, host.ID, attendance), g => g.FirstName == "Gina");
+            Assert.Equal("gina@example.com", guest.EmailAddress);
         }
 
         [Fact]

@@ -35,6 +35,8 @@ namespace EventAttendance.Tests
                 var a = TestDatabase.AddAttendee("Pager" + i, "Zed", "PG" + i, departmentId: i <= 3 ? dept : (int?)null);
                 if (i % 2 == 0)
                     tblAttendeeTag.insertAttendeeTag(new clsAttendeeTag { AttendeeID = a.ID, TagID = tag });
+                if (i == 2)
+                    tblAttendeeTag.insertAttendeeTag(new clsAttendeeTag { AttendeeID = a.ID, TagID = tag + 1 });
             }
             TestDatabase.AddAttendee("Pager6", "Zed", "PG6", isActive: false);
 
@@ -44,6 +46,8 @@ namespace EventAttendance.Tests
             Assert.Equal(new[] { "Pager1", "Pager2" }, page1.Select(a => a.FirstName));
             Assert.Equal(new[] { "Pager5" }, page3.Select(a => a.FirstName));
             Assert.Equal("Paging", page1[0].DepartmentName);
+            // A page holds attendees, not tag rows, and each attendee carries all its tags.
+            Assert.Equal(2, page1[1].AttendeeTags.Count);
 
             Assert.Equal(3, tblAttendee.count(dept, null, true, "pager"));
             Assert.Equal(3, tblAttendee.get(dept, null, true, "pager", 1, 0).Count());

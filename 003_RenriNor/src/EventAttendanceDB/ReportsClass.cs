@@ -334,8 +334,9 @@ namespace RenriNor.EventAttendanceDB
             }
         }
         /// <summary>
-        /// Lists attendees expected at a schedule in the span who have no attendance row. The query
-        /// is built from three branches, and UNION removes rows repeated between them.
+        /// Lists attendees expected at a schedule in the span who have no attendance row for that
+        /// schedule. The query is built from three branches, and UNION removes rows repeated
+        /// between them.
         /// </summary>
         public static IEnumerable<clsEventAttendees> listEventsWithAbsentAttendees(DateTime fromDate, DateTime toDate)
         {
@@ -350,7 +351,7 @@ namespace RenriNor.EventAttendanceDB
                                                     FROM eventSchedule es 
                                                     INNER JOIN event e ON e.Id = es.EventId 
                                                     INNER JOIN attendee atn on atn.DepartmentID = e.DepartmentID 
-                                                    LEFT JOIN eventAttendance eat ON atn.ID = eat.AttendeeID 
+                                                    LEFT JOIN eventAttendance eat ON atn.ID = eat.AttendeeID AND eat.EventScheduleID = es.ID 
                                                     LEFT JOIN department d ON atn.DepartmentID = d.ID 
                                                     WHERE datetime(es.StartTime) BETWEEN datetime(@FromDate) AND datetime(@ToDate) 
                                                     AND eat.ID IS NULL
@@ -361,7 +362,7 @@ namespace RenriNor.EventAttendanceDB
                                                     INNER JOIN eventTag evt ON e.Id = evt.EventID 
                                                     INNER JOIN attendeeTag et ON evt.TagID = et.TagID 
                                                     INNER JOIN attendee atn ON et.AttendeeID = atn.ID 
-                                                    LEFT JOIN eventAttendance eat ON atn.ID = eat.AttendeeID 
+                                                    LEFT JOIN eventAttendance eat ON atn.ID = eat.AttendeeID AND eat.EventScheduleID = es.ID 
                                                     LEFT JOIN department d ON atn.DepartmentID = d.ID 
                                                     WHERE datetime(es.StartTime) BETWEEN datetime(@FromDate) AND datetime(@ToDate) 
                                                     AND eat.ID IS NULL
@@ -369,7 +370,7 @@ namespace RenriNor.EventAttendanceDB
                                                     SELECT DISTINCT atn.*, evnt.*, es.*, eat.*
                                                     FROM attendee atn, eventSchedule es 
                                                     INNER JOIN event evnt ON es.EventID = evnt.ID 
-                                                    LEFT JOIN eventAttendance eat ON atn.ID = eat.AttendeeID 
+                                                    LEFT JOIN eventAttendance eat ON atn.ID = eat.AttendeeID AND eat.EventScheduleID = es.ID 
                                                     LEFT JOIN department d ON atn.DepartmentID = d.ID  
                                                     WHERE (SELECT COUNT(et.ID) FROM  eventTag et WHERE et.EventID = es.EventID) = 0 
                                                     AND (SELECT COUNT(e.DepartmentID) FROM event e WHERE es.EventID = e.ID) = 0 
@@ -419,6 +420,8 @@ namespace RenriNor.EventAttendanceDB
         public static IEnumerable<clsGuestUsers> listGuestAttendance(DateTime fromDate, DateTime toDate)
         {
             SqlBuilder sqlBuilder = new SqlBuilder();
+            // TimeIn is month/day/year text, so the sort reads it year first to stay chronological
+            // across a year end.
             var guestAttendanceBuilder = sqlBuilder.AddTemplate(@"WITH HostAttendee AS(
 	                        SELECT a.ID as AttendeeId,a.FirstName, a.LastName, a.BadgeID, STRFTIME('%m/%d/%Y %H:%M:%S', ea.TimeIn) AS TimeIn,STRFTIME('%m/%d/%Y %H:%M:%S', ea.TimeOut) AS TimeOut, '0' AS IsGuest,
 	                        (
@@ -441,9 +444,9 @@ namespace RenriNor.EventAttendanceDB
 	                        INNER JOIN event evt ON ea.EventId == evt.ID
 	                        WHERE datetime(ega.CreatedOn) BETWEEN datetime(@FromDate) AND datetime(@ToDate)
                         )
-                        SELECT DISTINCT * from HostAttendee
-                        UNION SELECT DISTINCT * from GuestAttendee
-                        Order By TimeIn, AttendeeId, IsGuest ",
+                        SELECT * FROM (SELECT DISTINCT * from HostAttendee
+                        UNION SELECT DISTINCT * from GuestAttendee)
+                        Order By substr(TimeIn, 7, 4) || substr(TimeIn, 1, 5) || substr(TimeIn, 11), AttendeeId, IsGuest ",
                         new { FromDate = fromDate.ToString("yyyy-MM-dd HH:mm:ss"), ToDate = toDate.ToString("yyyy-MM-dd HH:mm:ss") });
 
             using (var connection = BaseDB.getDefaultConnection())

@@ -256,17 +256,18 @@ namespace RenriNor.EventAttendanceDB
         public static IEnumerable<clsAttendee> get(int? deptId, List<int> tags, bool isActive, string filterValue, int pageNum, int pageSize)
         {
             SqlBuilder builder = new SqlBuilder();
-            // pageSize 0 leaves out LIMIT, and OFFSET is added only from page 2 on. For example,
-            // pageNum 3 with pageSize 20 gives LIMIT 20 OFFSET 40. GROUP BY e.ID returns one row
-            // per attendee, so that row carries at most one tag.
+            // pageSize 0 leaves out LIMIT, and OFFSET is added only with a LIMIT from page 2 on. For
+            // example, pageNum 3 with pageSize 20 gives LIMIT 20 OFFSET 40. The inner query pages
+            // the attendees (GROUP BY e.ID gives one row each); the outer one returns a row per tag.
             var selector = builder.AddTemplate("SELECT e.*, " +
                                                "       et.*, " +
                                                "       d.* " +
                                         " FROM " + TBL_NAME + " e " +
                                         " LEFT JOIN Department d ON e.DepartmentID = d.Id " +
                                         " LEFT JOIN attendeeTag et ON e.ID = et.AttendeeID " +
+                                        " WHERE e.ID IN (SELECT e.ID FROM " + TBL_NAME + " e LEFT JOIN attendeeTag et ON e.ID = et.AttendeeID " +
                                         " /**where**/ " +
-                                        " GROUP BY e.ID ORDER BY e.FirstName asc " + (pageSize == 0 ? String.Empty : "LIMIT @take ") + ((pageNum - 1) > 0 ? "OFFSET @skip" : string.Empty), new { take = pageSize, skip = (pageNum - 1) * pageSize });
+                                        " GROUP BY e.ID ORDER BY e.FirstName asc " + (pageSize == 0 ? String.Empty : "LIMIT @take ") + ((pageNum - 1) > 0 && pageSize != 0 ? "OFFSET @skip" : string.Empty) + ") ORDER BY e.FirstName asc", new { take = pageSize, skip = (pageNum - 1) * pageSize });
 
 
             // Active state is written into the SQL as a literal 1 or 0.
@@ -511,7 +512,7 @@ namespace RenriNor.EventAttendanceDB
             SqlBuilder builder = new SqlBuilder();
 
             // Unlike the overload above, this query also returns the host's attendee ID and email.
-            var selector = builder.AddTemplate(@"SELECT ea.FirstName,ea.LastName,ea.EmailAddress, ea.HostAttendeeID,a.FirstName as HostFirstName,a.LastName  as HostLastName,e.EventName,a.BadgeID,a.AttendeeID,a.EmailAddress FROM eventGuestAttendence ea
+            var selector = builder.AddTemplate(@"SELECT ea.FirstName,ea.LastName,ea.EmailAddress, ea.HostAttendeeID,a.FirstName as HostFirstName,a.LastName  as HostLastName,e.EventName,a.BadgeID,a.AttendeeID,a.EmailAddress as HostEmailAddress FROM eventGuestAttendence ea
                               JOIN attendee a ON ea.HostAttendeeID == a.ID JOIN event e ON ea.EventId == e.ID WHERE ea.EventId = " + EventId.ToString() +
                               " AND ea.HostAttendeeID = " + HostAttendeeId.ToString() + " AND EventAttendenceId = " + eventAttendanceId.ToString());
 
@@ -538,6 +539,10 @@ namespace RenriNor.EventAttendanceDB
             try
             {
                 SqlBuilder builder = new SqlBuilder();
+                // orderBy is written into the SQL as it is, so only a column and a direction such as
+                // "LastName desc" are taken; anything else sorts by first name.
+                if (string.IsNullOrEmpty(orderBy) || !orderBy.All(ch => char.IsLetterOrDigit(ch) || ch == '_' || ch == ' '))
+                    orderBy = "FirstName asc";
                 // The LastNameSearch parameter is always bound, but it is only referenced when a
                 // search text is given.
                 string strAdditional = !string.IsNullOrEmpty(strSearchByLastName) ? "AND atn.LastName LIKE @LastNameSearch " : " ";
@@ -592,7 +597,7 @@ namespace RenriNor.EventAttendanceDB
                                         "WHERE (SELECT COUNT(et.ID) FROM  eventTag et WHERE et.EventID = es.EventID) = 0 AND " +
                                               "(SELECT COUNT(e.DepartmentID) FROM event e WHERE es.EventID = e.ID) = 0 AND " +
                                               "es.ID = @EventScheduleID " + filter +
-                                              "ORDER BY atn.FirstName "+ (pageSize == 0 ? String.Empty : "LIMIT @take ") + ((pageNum - 1) > 0 ? "OFFSET @skip " : string.Empty), new { take = pageSize, skip = (pageNum - 1) * pageSize, EventScheduleID = eventScheduleId, Filter = filter, LastNameSearch = "%" + strSearchByLastName + "%" });
+                                              "ORDER BY " + orderBy + " " + (pageSize == 0 ? String.Empty : "LIMIT @take ") + ((pageNum - 1) > 0 && pageSize != 0 ? "OFFSET @skip " : string.Empty), new { take = pageSize, skip = (pageNum - 1) * pageSize, EventScheduleID = eventScheduleId, Filter = filter, LastNameSearch = "%" + strSearchByLastName + "%" });
 
                 using (SQLiteConnection conn = BaseDB.getDefaultConnection())
                 {

@@ -198,14 +198,14 @@ namespace RenriNor.EventAttendanceDB
             // AllowedAttendeesCount adds the event department's attendees, plus tagged attendees
             // outside that department, plus every attendee when the event has neither.
             // PresentAttendeesCount counts distinct attendees recorded for this schedule. A
-            // pageSize of 0 drops LIMIT; OFFSET is added only from page 2, e.g. pageNum 3 with
-            // pageSize 20 skips 40 rows.
+            // pageSize of 0 drops LIMIT and OFFSET; otherwise OFFSET is added from page 2, e.g.
+            // pageNum 3 with pageSize 20 skips 40 rows.
             var template = builder.AddTemplate($@"Select DISTINCT es.*, COUNT(DISTINCT eat.AttendeeID) AS PresentAttendeesCount, ((SELECT COUNT (Distinct a.ID) FROM attendee a WHERE a.DepartmentID = e.DepartmentID) +(SELECT COUNT(DISTINCT at.AttendeeID) FROM attendeeTag at INNER JOIN eventTag et ON et.TagID = at.TagID WHERE et.EventID = es.EventID AND at.AttendeeID NOT IN(SELECT a.ID FROM attendee a WHERE a.DepartmentID = e.DepartmentID)) + (SELECT COUNT(att.ID) FROM attendee att WHERE(SELECT COUNT(DISTINCT at.AttendeeID) FROM attendeeTag at INNER JOIN eventTag et ON et.TagID = at.TagID WHERE et.EventID = es.EventID) = 0 AND (SELECT COUNT(Distinct a.ID) FROM attendee a WHERE a.DepartmentID = e.DepartmentID) = 0)) AS AllowedAttendeesCount, e.*
                                                 FROM eventSchedule es JOIN event e ON es.EventID = e.ID
                                                 LEFT JOIN eventAttendance eat ON es.ID = eat.EventScheduleID     
                                                 /**where**/
                                                 GROUP BY es.ID, e.ID
-                                                ORDER BY e.EventName {(pageSize == 0 ? string.Empty : "LIMIT @take ")}{(pageNum - 1 <= 0 ? string.Empty : "OFFSET @skip ")}"
+                                                ORDER BY e.EventName {(pageSize == 0 ? string.Empty : "LIMIT @take ")}{(pageNum - 1 <= 0 || pageSize == 0 ? string.Empty : "OFFSET @skip ")}"
                                                 , new
                                                 {
                                                     take = pageSize,

@@ -80,6 +80,7 @@ namespace RenriNor.Model
         
         public string HostFirstName { get; set; }
         public string HostLastName { get; set; }
+        public string HostEmailAddress { get; set; }
 
         /// <summary>
         /// These lists are initialised empty so callers can add to them without a null check.
