@@ -67,7 +67,13 @@ namespace EventAttendance
 
         private void btnLblSave_Click(object sender, RoutedEventArgs e)
         {
-            // Parsed first, so empty or non-numeric text throws before the element is changed.
+            // Checked first, so empty or non-numeric text is refused before the element is changed.
+            double number;
+            if (!Double.TryParse(tbHeight.Text, out number))
+            {
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Height must be a number."));
+                return;
+            }
             _img.Height = Double.Parse(tbHeight.Text);
             _element.content = tbContent.Text;
             _element.isVCenter = cbVCenter.IsChecked.Value;

@@ -52,6 +52,12 @@ namespace EventAttendance {
             txtMaxSizeRatio.Text = "The imege will resize to fit between " + _designerWidth.ToString("#.00") + " x " + _designerHeight.ToString("#.00");
         }
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
+            // Empty or non-numeric sizes are refused before anything is saved.
+            double number;
+            if (!double.TryParse(tbWidth.Text, out number) || !double.TryParse(tbHeight.Text, out number)) {
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Width and height must be numbers."));
+                return;
+            }
             // With aspect ratio kept, the typed width and height act as a bounding box rather than
             // exact sizes.
             if (cbMaintainAspectRatio.IsChecked == true) {

@@ -24,9 +24,11 @@ namespace EventAttendance
         WellKnownSidType.AuthenticatedUserSid, null);
 
 
+            // Users may read and run the program; only administrators may write to its folder,
+            // since the program keeps its data under the user's application data.
             var allowAll = new FileSystemAccessRule(
                 sid,
-                FileSystemRights.Write,
+                FileSystemRights.ReadAndExecute,
                 AccessControlType.Allow
             );
             if (!string.IsNullOrEmpty(dest))

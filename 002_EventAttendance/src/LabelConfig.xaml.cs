@@ -64,6 +64,12 @@ namespace EventAttendance {
             cbVCenter.IsChecked = _element.isVCenter;
         }
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
+            // Without auto size, empty or non-numeric sizes are refused before anything is saved.
+            double number;
+            if (!cbAutoSize.IsChecked.Value && (!double.TryParse(tbWidth.Text, out number) || !double.TryParse(tbHeight.Text, out number))) {
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Width and height must be numbers."));
+                return;
+            }
             _label.Text = tbLblText.Text;
             _element.content = tbLblText.Text;
 

@@ -159,6 +159,7 @@ namespace EventAttendance
         {
             GlobalClass.StopRFIDThread = true;
             this.NavigateAndClear(new ManualAttendance());
+            CurPage = csGlobal.MainPages.ManualAttendance;
         }
 
         private void menuChangePassword_Click(object sender, RoutedEventArgs e)
@@ -302,9 +303,10 @@ namespace EventAttendance
                     }
                     catch (Exception ex)
                     {
-                        // When the target already exists, the file is deleted and the copy is
-                        // repeated. Any other copy error is rethrown.
-                        if (ex.Message.Contains("already exist"))
+                        // When the target already exists (ERROR_FILE_EXISTS, whatever the display
+                        // language), the file is deleted and the copy is repeated. Any other copy
+                        // error is rethrown.
+                        if (ex.HResult == unchecked((int)0x80070050))
                         {
                             File.Delete(dlg.FileName);
                             File.Copy(Utils.GetDBFilePath(), dlg.FileName);
@@ -328,6 +330,7 @@ namespace EventAttendance
         {
             GlobalClass.StopRFIDThread = true;
             NavigateAndClear(new EventCalenderViewList());
+            CurPage = csGlobal.MainPages.Events;
         }
         private void btnNameBadgeWindow_Click(object sender, RoutedEventArgs e)
         {

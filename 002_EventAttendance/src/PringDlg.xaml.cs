@@ -139,7 +139,8 @@ namespace EventAttendance {
                             biBusy.IsBusy = true;
                             PrintHelper.PrintHelper printHelper = new PrintHelper.PrintHelper(_badge, attendees);
                             printHelper.printDoc(true, string.Empty);
-                        } catch (Exception) {
+                        } catch (Exception ex) {
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The badges could not be printed. " + ex.Message));
                         } finally {
                             // Cleared in finally so the busy overlay stops even when printing
                             // throws.
@@ -155,7 +156,8 @@ namespace EventAttendance {
                                 biBusy.IsBusy = true;
                                 PrintHelper.PrintHelper printHelper = new PrintHelper.PrintHelper(_badge, attendees);
                                 printHelper.generatePdf(saveFileDialog.FileName);
-                            } catch (Exception) {
+                            } catch (Exception ex) {
+                                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The PDF could not be made or opened. " + ex.Message));
                             } finally {
                                 biBusy.IsBusy = false;
                             }

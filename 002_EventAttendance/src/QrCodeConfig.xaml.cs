@@ -37,7 +37,12 @@ namespace EventAttendance {
         private RoutedUICommand changedIndex;
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
             // One value sets both sides, keeping the code square. For example, "120" gives
-            // 120x120. Non-numeric text makes double.Parse throw before anything is saved.
+            // 120x120. Empty or non-numeric text is refused before anything is saved.
+            double number;
+            if (!double.TryParse(tbSize.Text, out number)) {
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Size must be a number."));
+                return;
+            }
             _img.Height = _img.Width = double.Parse(tbSize.Text);
             _element.content = tbContent.Text;
             _element.isHCenter = cbHCenter.IsChecked.Value;

@@ -54,7 +54,8 @@ namespace EventAttendance
             string[] dirs = Directory.GetDirectories(folderPath);
             foreach (var dir in dirs)
             {
-                clsBadge eB = readBadgeDetails(dir.Substring(dir.LastIndexOf("\\") + 1));
+                // Each badge's details are read from its own folder under folderPath.
+                clsBadge eB = JsonConvert.DeserializeObject<clsBadge>(File.ReadAllText(Path.Combine(dir, "badge.json")));
                 badges.Add(eB);
             }
             return badges.OrderByDescending(b => b.lastModified).ToList<clsBadge>();
@@ -140,10 +141,14 @@ namespace EventAttendance
                 saveImages(canvas, path);
                 XmlWriterSettings xmlWriterSettings = new XmlWriterSettings();
                 xmlWriterSettings.Indent = true;
-                XmlWriter xmlWriter = XmlWriter.Create(Path.Combine(path, "badge.xaml"), xmlWriterSettings);
-                XamlDesignerSerializationManager sm = new XamlDesignerSerializationManager(xmlWriter);
-                XamlWriter.Save(canvas, sm);
-                xmlWriter.Close();
+                // The writer is disposed even when serializing throws, so badge.xaml is not left
+                // locked.
+                using (XmlWriter xmlWriter = XmlWriter.Create(Path.Combine(path, "badge.xaml"), xmlWriterSettings))
+                {
+                    XamlDesignerSerializationManager sm = new XamlDesignerSerializationManager(xmlWriter);
+                    XamlWriter.Save(canvas, sm);
+                    xmlWriter.Close();
+                }
                 saveBadgeDetails(badge);                
                 return true;
             }

@@ -1,7 +1,7 @@
 // Stand-in for WebEye.Controls.Wpf.WebCameraControl (WebEye WebCameraControl, a camera device):
 // lists one stand-in device; StartCapture makes it produce a plain generated frame ten times a
 // second (a colour that shifts with time, the device name and the clock), shown in the control;
-// GetCurrentImage returns a copy of the latest frame.
+// StopCapture stops the frames; GetCurrentImage returns a copy of the latest frame.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -39,6 +39,11 @@ namespace WebEye.Controls.Wpf
             _camera = camera;
             NextFrame();
             _timer.Start();
+        }
+
+        public void StopCapture()
+        {
+            _timer.Stop();
         }
 
         public Bitmap GetCurrentImage()

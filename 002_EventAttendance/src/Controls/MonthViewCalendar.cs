@@ -93,11 +93,12 @@ namespace EventAttendance.Controls
                 refreshMonths(new DateTime(dt.Year, dt.Month, 1));
             }
 
-            // Clicks whose context is a string fall back to the selected date.
+            // Clicks whose context is a string fall back to the selected date, or today when no
+            // date is selected.
             if (element.DataContext is string)
             {
 
-                DateTime dt = (DateTime)SelectedDate.Value.Date + DateTime.Now.TimeOfDay;
+                DateTime dt = SelectedDate.GetValueOrDefault(DateTime.Today).Date + DateTime.Now.TimeOfDay;
                 clsEvent clsEvent = new clsEvent
                 {
                     StartDate = dt,

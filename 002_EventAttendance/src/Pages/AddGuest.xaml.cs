@@ -47,6 +47,8 @@ namespace EventAttendance.Pages
         public int HostAttendeeId { get; set; }
         public clsEventSchedule eventSchedule { get; set; }
         public int EventAttendanceId { get; set; }
+        // Rows already inserted, so a Save after a failed one does not insert them again.
+        private HashSet<GuestModel> _savedGuests = new HashSet<GuestModel>();
 
         public AddGuest(List<GuestModel> guestModels, clsEventSchedule objEvent, int AttendeeId, int eventAttendenceId)
         {
@@ -80,7 +82,7 @@ namespace EventAttendance.Pages
                     {                        
                         // Rows with both names empty pass validation and are skipped here, so
                         // unused guest slots are allowed.
-                        if (!string.IsNullOrEmpty(model.FirstName) && !string.IsNullOrEmpty(model.LastName))
+                        if (!string.IsNullOrEmpty(model.FirstName) && !string.IsNullOrEmpty(model.LastName) && !_savedGuests.Contains(model))
                         {                          
                             clsEventGuestAttendence eventGuest = new clsEventGuestAttendence();
                             eventGuest.HostAttendeeID = HostAttendeeId;                                
@@ -93,8 +95,9 @@ namespace EventAttendance.Pages
                             eventGuest.CreatedOn = DateTime.Now;
                             // Each guest is inserted on its own. If an insert throws, earlier
                             // guests stay saved and the page stays open showing the generic
-                            // message.
+                            // message; Save again inserts only the rest.
                             long id = tblEventGuestAttendence.add(eventGuest);
+                            _savedGuests.Add(model);
                         }
                     }
                     (this.Tag as ModalWithPage).PageReturn(false);

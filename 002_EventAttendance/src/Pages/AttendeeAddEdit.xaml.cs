@@ -146,6 +146,7 @@ namespace EventAttendance.Pages
         public AttendeeAddEdit(clsAttendee attenedee,enumState state)
         {
             InitializeComponent();
+            VM = new DlgViewModel(this);
             _attendee = attenedee;
             _State = state;
             initUI();
@@ -424,8 +425,9 @@ namespace EventAttendance.Pages
         }
 		private void btnReset_Click(object sender, RoutedEventArgs e)
 		{
-			// This discards unsaved edits and the tag selection; State is not changed.
+			// This discards unsaved edits, the tag selection and a chosen image; State is not changed.
 			_attendee = new clsAttendee();
+			ImagePath = "";
 			initUI();
 		}
 
@@ -502,6 +504,7 @@ namespace EventAttendance.Pages
 				ImageSource image = new BitmapImage(new Uri(ImagePath));
 				AttendeeImg.Source = image;
 
+				webCameraControl.StopCapture();
 				stkPanelImageCapture.Visibility = System.Windows.Visibility.Hidden;
 				stkPnlAttendeeBasicInfo.Visibility = System.Windows.Visibility.Visible;
 				stkPnlBtns.Visibility = System.Windows.Visibility.Visible;
@@ -516,6 +519,7 @@ namespace EventAttendance.Pages
 
 		private void btnCloseImageCapture_Click(object sender, RoutedEventArgs e)
 		{
+			webCameraControl.StopCapture();
 			stkPanelImageCapture.Visibility = System.Windows.Visibility.Hidden;
 			stkPnlAttendeeBasicInfo.Visibility = System.Windows.Visibility.Visible;
 			stkPnlBtns.Visibility = System.Windows.Visibility.Visible;
@@ -533,8 +537,10 @@ namespace EventAttendance.Pages
             _imageSource.UriSource = uri;
             _imageSource.EndInit();
             AttendeeImg.Source = _imageSource;
-            // An empty Photo marks the attendee as having no picture.
+            // An empty Photo marks the attendee as having no picture, and no chosen image is
+            // copied on save.
             _attendee.Photo = "";
+            ImagePath = "";
         }
         #endregion
     }

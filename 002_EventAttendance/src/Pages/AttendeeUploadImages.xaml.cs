@@ -85,6 +85,7 @@ namespace EventAttendance.Pages
                 else if (type.Equals("SecondaryId")) idType = 2;
 
                 int fileCount = 0;
+                string failedFiles = string.Empty;
 
                 foreach (string fileNameWithLocation in fileNames)
                 {
@@ -128,18 +129,23 @@ namespace EventAttendance.Pages
                         }
                         catch (Exception ex)
                         {
-                            // In that case the existing image is kept, but the attendee is still
-                            // linked to the file name. This depends on the exception message text.
-                            // Any other failure leaves that attendee unchanged.
-                            if (ex.Message.Contains("already exist"))
+                            // When the file already exists and overwriting is off
+                            // (ERROR_FILE_EXISTS, whatever the display language), the existing
+                            // image is kept, but the attendee is still linked to the file name.
+                            // Any other failure leaves that attendee unchanged and is reported.
+                            if (ex.HResult == unchecked((int)0x80070050))
                             {
                                 attendee.Photo = fileName;
                                 tblAttendee.update(attendee);
                                 fileCount++;
                             }
+                            else
+                                failedFiles += fileName + ": " + ex.Message + Environment.NewLine;
                         }
                     }
                 }
+                if (failedFiles.Length > 0)
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "These images were not uploaded:" + Environment.NewLine + failedFiles));
             }
         }
 

@@ -101,6 +101,8 @@ namespace EventAttendance.Pages
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            // An auto-close timer is stopped, so it does not close the box a second time.
+            dispatcherTimer?.Stop();
             (this.Tag as ModalWithPage).PageReturn(false);
         }
         #endregion

@@ -216,6 +216,11 @@ namespace EventAttendance.Pages
                     if (obj.RecurrencePatternID == 2)
                     {
                         weekDaysList = getSelectedWeekDaysList();
+                        if (weekDaysList.Count == 0)
+                        {
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please select at least one day of the week."));
+                            return;
+                        }
                         obj.DaysOfWeek = "";
                         foreach (int i in weekDaysList)
                         {
@@ -502,10 +507,9 @@ namespace EventAttendance.Pages
                         for (int i = 0; ; i++)
                         {
                             DateTime day = startDatetime.AddYears(i * objEvent.RepeateAfter);
-                            // In end-after mode, years where the start's day does not exist in
-                            // that month are skipped. Example: a 29 February start yields only
-                            // leap years.
-                            if ((rdoEndAfterOcurrences.IsChecked.Value && !IsDateValid(day.Year, day.Month, startDatetime.Day)))
+                            // Years where the start's day does not exist in that month are
+                            // skipped. Example: a 29 February start yields only leap years.
+                            if (!IsDateValid(day.Year, day.Month, startDatetime.Day))
                                 continue;
                             if ((rdoEndAfterOcurrences.IsChecked.Value && objEventScheduleList.Count >= scheduleRestCountToCreate) || rdoEndAfterOcurrences.IsChecked.Value == false && day > EndByDate)
                             {

@@ -219,8 +219,9 @@ namespace EventAttendance.Pages
             }
             catch (Exception ex)
             {
-                // Any exception ends the polling loop for this page; it is only logged.
+                // Any exception ends the polling loop for this page; it is logged and shown.
                 Helper.AddLog("MarkAttendance", "MonitorAttendance", ex.Message);
+                Dispatcher.Invoke(new Action(() => ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The RFID reader stopped reading cards: " + ex.Message))));
             }
         }
 

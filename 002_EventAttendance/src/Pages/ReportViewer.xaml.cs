@@ -152,6 +152,8 @@ namespace EventAttendance.Pages
                 this.rvEventAttendancePro.LocalReport.ReportEmbeddedResource = "EventAttendance.Reports.ReportAttendeesAndEvent.rdlc";
             else if (reportType == 5)
                 this.rvEventAttendancePro.LocalReport.ReportEmbeddedResource = "EventAttendance.Reports.ReportAttendeesWithEvent.rdlc";
+            else if (reportType == 6)
+                this.rvEventAttendancePro.LocalReport.ReportEmbeddedResource = "EventAttendance.Reports.ReportMemberGuest.rdlc";
             else if (reportType == 7)
                 this.rvEventAttendancePro.LocalReport.ReportEmbeddedResource = "EventAttendance.Reports.ReportTotalMember.rdlc";
             else

@@ -38,7 +38,7 @@ namespace EventAttendance.PrintHelper
             this.inMemoryPackageName = "memorystream://eap_badge.xps";
             this.packageUri = new Uri(this.inMemoryPackageName);
             this.details = details;
-            this.printDocument(this.generateFlowDoc("test.xaml", attendees, details), details, IsShowDialog, PrinterName);
+            this.printDocument(this.generateFlowDoc(pathFile, attendees, details), details, IsShowDialog, PrinterName);
         }
 
         /// <summary>
@@ -114,9 +114,9 @@ namespace EventAttendance.PrintHelper
                 {
                     var attendee = attendees[i];
 
-                    // The filled XAML is encoded as ASCII, so any non-ASCII character in attendee
-                    // data or the template becomes '?' on the badge.
-                    Stream stream = new MemoryStream(Encoding.ASCII.GetBytes(replaceFields(strFields, attendee, textXML)));
+                    // The filled XAML is encoded as UTF-8, the encoding the template is saved in, so
+                    // accented and non-Latin characters print as they are.
+                    Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(replaceFields(strFields, attendee, textXML)));
                     Canvas badge = (Canvas)XamlReader.Load(stream);
                     badge.Margin = new Thickness(0);
 
@@ -140,7 +140,7 @@ namespace EventAttendance.PrintHelper
                                     // picked up on the next run.
                                     bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                                     bitmapImage.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                                    bitmapImage.UriSource = new Uri(csGlobal.CombineWithBadgeFolder(this._badge.name, element.imageName));
+                                    bitmapImage.UriSource = new Uri(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(badgeTemplate)), element.imageName));
                                     bitmapImage.EndInit();
                                     image.Source = bitmapImage;
                                 }
@@ -335,8 +335,8 @@ namespace EventAttendance.PrintHelper
             {
                 if (printDialog.ShowDialog() == true)
                 {
-                    // Uses _badge, which only the badge-based constructor sets.
-                    printDialog.PrintDocument(paginator, this._badge.name);
+                    // _badge is set only by the badge-based constructor; the other prints unnamed.
+                    printDialog.PrintDocument(paginator, this._badge?.name ?? string.Empty);
                 }
             }
             else
@@ -344,7 +344,9 @@ namespace EventAttendance.PrintHelper
                 printerSettings.PrinterName = PrinterName;
                 if (!string.IsNullOrEmpty(PrinterName))
                     printDialog.PrintQueue = new System.Printing.PrintQueue(new System.Printing.LocalPrintServer(), PrinterName);
-                printDialog.PrintDocument(paginator, this._badge.name);
+                // The paper is the badge type's page, the size the document was laid out for.
+                printDialog.PrintTicket.PageMediaSize = new System.Printing.PageMediaSize(paginator.PageSize.Width, paginator.PageSize.Height);
+                printDialog.PrintDocument(paginator, this._badge?.name ?? string.Empty);
             }
         }
 
@@ -388,9 +390,10 @@ namespace EventAttendance.PrintHelper
                 // Opens the written PDF in the program associated with the file type.
                 System.Diagnostics.Process.Start(filePath);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-
+                // The caller tells the user that no PDF was made or opened.
+                throw;
             }
         }
 
@@ -430,9 +433,10 @@ namespace EventAttendance.PrintHelper
             {
                 PdfSharp.Xps.XpsConverter.Convert(document, filePath, 0);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-
+                // The caller tells the user that the PDF was not saved.
+                throw;
             }
         }
 
@@ -460,10 +464,12 @@ namespace EventAttendance.PrintHelper
             bm = writer.encode(data, format, height, height, hints);
             ZXing.Rendering.IBarcodeRenderer<Bitmap> barcodeRenderer = new ZXing.Rendering.BitmapRenderer();
 
-            Bitmap barCode = barcodeRenderer.Render(bm, format, data, new ZXing.Common.EncodingOptions() { Height = height, PureBarcode = true, Width = height, Margin = 0 });
-
-            barcodeWidth = barCode.Width;
-            return BitmapToImageSource(barCode);
+            // The GDI bitmap is released once its pixels are copied into the BitmapImage.
+            using (Bitmap barCode = barcodeRenderer.Render(bm, format, data, new ZXing.Common.EncodingOptions() { Height = height, PureBarcode = true, Width = height, Margin = 0 }))
+            {
+                barcodeWidth = barCode.Width;
+                return BitmapToImageSource(barCode);
+            }
         }
 
         /// <summary>
