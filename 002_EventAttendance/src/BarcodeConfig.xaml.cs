@@ -68,13 +68,13 @@ namespace EventAttendance
         private void btnLblSave_Click(object sender, RoutedEventArgs e)
         {
             // Checked first, so empty or non-numeric text is refused before the element is changed.
-            double number;
-            if (!Double.TryParse(tbHeight.Text, out number))
+            double height;
+            if (!Double.TryParse(tbHeight.Text, out height))
             {
                 ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Height must be a number."));
                 return;
             }
-            _img.Height = Double.Parse(tbHeight.Text);
+            _img.Height = height;
             _element.content = tbContent.Text;
             _element.isVCenter = cbVCenter.IsChecked.Value;
 

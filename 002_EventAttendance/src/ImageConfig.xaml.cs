@@ -53,8 +53,8 @@ namespace EventAttendance {
         }
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
             // Empty or non-numeric sizes are refused before anything is saved.
-            double number;
-            if (!double.TryParse(tbWidth.Text, out number) || !double.TryParse(tbHeight.Text, out number)) {
+            double width, height;
+            if (!double.TryParse(tbWidth.Text, out width) || !double.TryParse(tbHeight.Text, out height)) {
                 ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Width and height must be numbers."));
                 return;
             }
@@ -67,8 +67,8 @@ namespace EventAttendance {
                 _img.Height = newHeight;
                 _element.isMaintainAspectRatio = true;
             } else {
-                _img.Width = double.Parse(tbWidth.Text);
-                _img.Height = double.Parse(tbHeight.Text);
+                _img.Width = width;
+                _img.Height = height;
                 _element.isMaintainAspectRatio = false;
             }
 

@@ -65,8 +65,8 @@ namespace EventAttendance {
         }
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
             // Without auto size, empty or non-numeric sizes are refused before anything is saved.
-            double number;
-            if (!cbAutoSize.IsChecked.Value && (!double.TryParse(tbWidth.Text, out number) || !double.TryParse(tbHeight.Text, out number))) {
+            double width = 0, height = 0;
+            if (!cbAutoSize.IsChecked.Value && (!double.TryParse(tbWidth.Text, out width) || !double.TryParse(tbHeight.Text, out height))) {
                 ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Width and height must be numbers."));
                 return;
             }
@@ -76,8 +76,8 @@ namespace EventAttendance {
             _element.autoSize = cbAutoSize.IsChecked.Value;
             // NaN lets WPF size the TextBlock to its text; the boxes are parsed only when auto
             // size is off.
-            _label.Width = _element.autoSize ? double.NaN : double.Parse(tbWidth.Text);
-            _label.Height = _element.autoSize ? double.NaN : double.Parse(tbHeight.Text);
+            _label.Width = _element.autoSize ? double.NaN : width;
+            _label.Height = _element.autoSize ? double.NaN : height;
 
             // Falls back to black when no colour is picked.
             _label.Foreground = new SolidColorBrush(cpLblForeground.SelectedColor.HasValue ? cpLblForeground.SelectedColor.Value : Colors.Black);

@@ -38,12 +38,12 @@ namespace EventAttendance {
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
             // One value sets both sides, keeping the code square. For example, "120" gives
             // 120x120. Empty or non-numeric text is refused before anything is saved.
-            double number;
-            if (!double.TryParse(tbSize.Text, out number)) {
+            double size;
+            if (!double.TryParse(tbSize.Text, out size)) {
                 ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Size must be a number."));
                 return;
             }
-            _img.Height = _img.Width = double.Parse(tbSize.Text);
+            _img.Height = _img.Width = size;
             _element.content = tbContent.Text;
             _element.isHCenter = cbHCenter.IsChecked.Value;
             _element.isVCenter = cbVCenter.IsChecked.Value;
