@@ -23,7 +23,7 @@ namespace EAPUtils
             return Path.Combine(GetAppDataPath(), "PrintStickerResource");
         }
         /// <summary>
-        /// Same rule as CombileAppDataPath: a rooted FileName replaces the sticker folder entirely.
+        /// Same rule as CombineAppDataPath: a rooted FileName replaces the sticker folder entirely.
         /// </summary>
         public static string GetStickerFilePath(string FileName)
         {
@@ -37,7 +37,7 @@ namespace EAPUtils
         /// Path.Combine returns the second argument unchanged when it is rooted, so an absolute
         /// path here escapes the app data folder. A null argument throws ArgumentNullException.
         /// </summary>
-        public static string CombileAppDataPath(string path)
+        public static string CombineAppDataPath(string path)
         {
             return Path.Combine(GetAppDataPath(), path);
         }

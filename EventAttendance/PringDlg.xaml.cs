@@ -112,7 +112,7 @@ namespace EventAttendance {
 
             List<clsAttendee> attendees = null;
             if(employee == null) {
-                attendees = tblAttendee.getAlledeesByDateRange(deptId, tagId, isActive: true, sortByColumn: (cmbSortBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString(),
+                attendees = tblAttendee.getAttendeesByDateRange(deptId, tagId, isActive: true, sortByColumn: (cmbSortBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Tag.ToString(),
                     orderBy: (cmbOrderBy.SelectedItem as System.Windows.Controls.ComboBoxItem).Content.ToString(), fromDate: fromDate, toDate: toDate).ToList();
             } else {
                 attendees = new List<clsAttendee>();

@@ -60,7 +60,7 @@ namespace EventAttendance
             }
             return badges.OrderByDescending(b => b.lastModified).ToList<clsBadge>();
         }
-        public static string CombileAppDataPath(string path)
+        public static string CombineAppDataPath(string path)
         {
             return Path.Combine(Utils.GetAppDataPath(), path);
         }

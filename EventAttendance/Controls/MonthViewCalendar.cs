@@ -115,7 +115,7 @@ namespace EventAttendance.Controls
             if (this.Appointments != null)
             {
 
-                var ievent = RenriNor.EventAttendanceDB.tblEventSchedule.getMothwiseEventSchedule(startDate, endDateOfMonth);
+                var ievent = RenriNor.EventAttendanceDB.tblEventSchedule.getMonthwiseEventSchedule(startDate, endDateOfMonth);
 
                 // Clearing and refilling keeps the same collection instance, so anything bound to
                 // it sees the changes.

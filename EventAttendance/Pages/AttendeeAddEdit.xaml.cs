@@ -128,7 +128,7 @@ namespace EventAttendance.Pages
         /// </summary>
         public void UpdateTagList(long attnedeeId)
         {
-            var AttendeeTagList = EventAttendanceDB.tblAttendeeTag.getByAttenddeId(attnedeeId).ToList();
+            var AttendeeTagList = EventAttendanceDB.tblAttendeeTag.getByAttendeeId(attnedeeId).ToList();
             foreach (var item in chkListTags)
             {
                 var tag = AttendeeTagList.Where(x => x.TagID == item.Id && x.AttendeeID == attnedeeId).FirstOrDefault();

@@ -142,7 +142,7 @@ namespace EventAttendance.Pages
             cmb_EarlyAttendance.ItemsSource = listEarlyAttendence;
 
             listRecurringPattern = new List<clsRecurrencePattern>();
-            listRecurringPattern = EventAttendanceDB.tblEvent.getAllRecurringPattaern().ToList<clsRecurrencePattern>();
+            listRecurringPattern = EventAttendanceDB.tblEvent.getAllRecurringPattern().ToList<clsRecurrencePattern>();
             cmb_RecurrencePattern.ItemsSource = listRecurringPattern;
             
         }

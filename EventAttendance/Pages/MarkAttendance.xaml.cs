@@ -673,7 +673,7 @@ namespace EventAttendance.Pages
                 ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)eMessageBoxType.Warning, "Please enter First Name or Last Name to search."));
             else
             {
-                DataGridCollection = CollectionViewSource.GetDefaultView(EventAttendanceDB.tblAttendee.grtByNameSearch(txtFirstName.Text, txtLastName.Text));
+                DataGridCollection = CollectionViewSource.GetDefaultView(EventAttendanceDB.tblAttendee.getByNameSearch(txtFirstName.Text, txtLastName.Text));
                 if (gridAttendeeList.Items.Count > 0)
                     gridAttendeeList.Visibility = Visibility.Visible;
             }            

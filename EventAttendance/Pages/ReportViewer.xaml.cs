@@ -132,7 +132,7 @@ namespace EventAttendance.Pages
             }
             else
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAttendanceReprot(dtFromDate, dtToDate).ToList());
+                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAttendanceReport(dtFromDate, dtToDate).ToList());
                 ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),

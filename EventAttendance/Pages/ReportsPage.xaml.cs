@@ -281,7 +281,7 @@ namespace EventAttendance.Pages
             }
             else
             {
-                dt = ToDataTable<clsAttendanceReport>(RenriNor.EventAttendanceDB.ReportsClass.listAttendanceReprot(dtFromDate, dtToDate).ToList());
+                dt = ToDataTable<clsAttendanceReport>(RenriNor.EventAttendanceDB.ReportsClass.listAttendanceReport(dtFromDate, dtToDate).ToList());
                 datasource = new ReportDataSource("dsReport", dt);
                 parameters = new ReportParameter[]
                 {

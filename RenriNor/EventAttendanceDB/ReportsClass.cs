@@ -42,15 +42,15 @@ namespace RenriNor.EventAttendanceDB
                 // splitOn "ID,ID" starts a new object at each ID column. The es.* columns fill the
                 // schedule, and the columns from e.ID onward fill the event. The counted column
                 // falls in the first part, so it lands on the schedule.
-                var multipleResult = connection.Query<clsEventSchedule, clsEvent, clsEventSchedule>(
+                connection.Query<clsEventSchedule, clsEvent, clsEventSchedule>(
                     joinEventsSchedulesBuilder.RawSql,
                     (es, e) =>
                     {
-                        clsEventSchedule es1;
+                        clsEventSchedule existingEventSchedule;
                         // The first row for a schedule ID wins and later rows with the same ID are
                         // dropped. Since rows are grouped by schedule, each ID should appear only
                         // once.
-                        if (!lookup.TryGetValue(es.ID, out es1))
+                        if (!lookup.TryGetValue(es.ID, out existingEventSchedule))
                         {
                             es.EventDescription = e.Description;
                             es.EventName = e.EventName;
@@ -58,9 +58,9 @@ namespace RenriNor.EventAttendanceDB
                             es.EventLocation = e.Location;
                             es.EventSpeaker = e.Speaker;
                            
-                            lookup.Add(es.ID, es1 = es);
+                            lookup.Add(es.ID, existingEventSchedule = es);
                         }
-                        return es1;
+                        return existingEventSchedule;
 
                     },
                     joinEventsSchedulesBuilder.Parameters,
@@ -95,12 +95,12 @@ namespace RenriNor.EventAttendanceDB
 
                 var lookup = new Dictionary<long, clsEventSchedule>();
 
-                var multipleResult = connection.Query<clsEventSchedule, clsEvent, clsEventSchedule>(
+                connection.Query<clsEventSchedule, clsEvent, clsEventSchedule>(
                     joinEventsSchedulesBuilder.RawSql,
                     (es, e) =>
                     {
-                        clsEventSchedule es1;
-                        if (!lookup.TryGetValue(es.ID, out es1))
+                        clsEventSchedule existingEventSchedule;
+                        if (!lookup.TryGetValue(es.ID, out existingEventSchedule))
                         {
                             es.EventDescription = e.Description;
                             es.EventName = e.EventName;
@@ -108,9 +108,9 @@ namespace RenriNor.EventAttendanceDB
                             es.EventLocation = e.Location;
                             es.EventSpeaker = e.Speaker;
                            
-                            lookup.Add(es.ID, es1 = es);
+                            lookup.Add(es.ID, existingEventSchedule = es);
                         }
-                        return es1;
+                        return existingEventSchedule;
 
                     },
                     joinEventsSchedulesBuilder.Parameters,
@@ -145,15 +145,15 @@ namespace RenriNor.EventAttendanceDB
                 // The type order must match the column order: att.* with DepartmentName, then
                 // es.*, then eat.*, then e.*. Each of the three later blocks starts at its own ID
                 // column.
-                var multipleResult = connection.Query<clsEventAttendees, clsEventSchedule, clsEventAttendance, clsEvent, clsEventAttendees>(
+                connection.Query<clsEventAttendees, clsEventSchedule, clsEventAttendance, clsEvent, clsEventAttendees>(
                     joinAttendeesEventsBuilder.RawSql,
                     (att, es, eat, e) =>
                     {
-                        clsEventAttendees att1;
+                        clsEventAttendees existingAttendee;
                         // An attendee with several check-ins in the span keeps only the event,
                         // schedule and times from the first row returned. The query has no ORDER
                         // BY, so which row comes first is not fixed.
-                        if (!lookup.TryGetValue(att.ID, out att1))
+                        if (!lookup.TryGetValue(att.ID, out existingAttendee))
                         {
                             att.EventID = e.ID;
                             att.EventName = e.EventName;
@@ -165,10 +165,10 @@ namespace RenriNor.EventAttendanceDB
                             att.EndTime = es.EndTime;
                             att.TimeIn = eat.TimeIn;
                             att.TimeOut = eat.TimeOut;
-                            lookup.Add(att.ID, att1 = att);
+                            lookup.Add(att.ID, existingAttendee = att);
                         }
 
-                        return att1;
+                        return existingAttendee;
                     },
                     splitOn: "ID,ID,ID",
                     param: joinAttendeesEventsBuilder.Parameters
@@ -200,24 +200,24 @@ namespace RenriNor.EventAttendanceDB
 
                 // Here the type order is attendee, event, schedule, attendance, which follows the
                 // SELECT list att.*, e.*, es.*, eat.*.
-                var multipleResult = connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
+                connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
                     joinAttendeesEventsBuilder.RawSql,
                     (att, e, es, eat) =>
                     {
-                        clsEventAttendees att1;
+                        clsEventAttendees existingAttendee;
                         // As above, the first row per attendee supplies the event and times. Any
                         // other events that attendee attended are not kept.
-                        if (!lookup.TryGetValue(att.ID, out att1))
+                        if (!lookup.TryGetValue(att.ID, out existingAttendee))
                         {
                             att.EventName = e.EventName;
                             att.EventDescription = e.Description;
                             att.StartTime = es.StartTime;
                             att.TimeIn = eat.TimeIn;
                             att.TimeOut = eat.TimeOut;
-                            lookup.Add(att.ID, att1 = att);
+                            lookup.Add(att.ID, existingAttendee = att);
                         }
 
-                        return att1;
+                        return existingAttendee;
                     },
                     splitOn: "ID,ID,ID",
                     param: joinAttendeesEventsBuilder.Parameters
@@ -248,7 +248,7 @@ namespace RenriNor.EventAttendanceDB
 
                 var lookup = new List<clsEventAttendees>();
                
-                    var multipleResult = connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
+                    connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
                     joinAttendeesEventsBuilder.RawSql,
                 (att, e, es, eat) =>
                     {                       
@@ -302,7 +302,7 @@ namespace RenriNor.EventAttendanceDB
 
                 var lookup = new List<clsEventAttendees>();
 
-                var multipleResult = connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
+                connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
                     joinAttendeesEventsBuilder.RawSql,
                     (att, e, es, eat) =>
                     {
@@ -340,8 +340,8 @@ namespace RenriNor.EventAttendanceDB
         /// </summary>
         public static IEnumerable<clsEventAttendees> listEventsWithAbsentAttendees(DateTime fromDate, DateTime toDate)
         {
-            var start1 = fromDate.ToString("yyyy-MM-dd HH:mm:ss");
-            var end1 = toDate.ToString("yyyy-MM-dd HH:mm:ss");
+            var fromDateText = fromDate.ToString("yyyy-MM-dd HH:mm:ss");
+            var toDateText = toDate.ToString("yyyy-MM-dd HH:mm:ss");
             SqlBuilder sqlBuilder = new SqlBuilder();
             // Branch one expects an event's department members. Branch two expects attendees
             // sharing a tag with the event. Branch three covers events with no tags and a null
@@ -376,7 +376,7 @@ namespace RenriNor.EventAttendanceDB
                                                     AND (SELECT COUNT(e.DepartmentID) FROM event e WHERE es.EventID = e.ID) = 0 
                                                     AND datetime(es.StartTime) BETWEEN datetime(@FromDate) AND datetime(@ToDate) 
                                                     AND eat.ID IS NULL  /**where**/ "
-                                                    , new { FromDate = start1, ToDate = end1 });
+                                                    , new { FromDate = fromDateText, ToDate = toDateText });
 
             using (var connection = BaseDB.getDefaultConnection())
             {
@@ -384,7 +384,7 @@ namespace RenriNor.EventAttendanceDB
 
                 var lookup = new List<clsEventAttendees>();
 
-                var multipleResult = connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
+                connection.Query<clsEventAttendees, clsEvent, clsEventSchedule, clsEventAttendance, clsEventAttendees>(
                     joinAttendeesEventsBuilder.RawSql,
                     (att, e, es, eat) =>
                     {
@@ -452,11 +452,10 @@ namespace RenriNor.EventAttendanceDB
             using (var connection = BaseDB.getDefaultConnection())
             {
                 connection.Open();
-                var multipleResult = connection.Query<clsGuestUsers>(
+                return connection.Query<clsGuestUsers>(
                     guestAttendanceBuilder.RawSql,
                     guestAttendanceBuilder.Parameters
                 );
-                return multipleResult;
             }
         }
 
@@ -514,11 +513,10 @@ namespace RenriNor.EventAttendanceDB
             {
                 connection.Open();
 
-                var multipleResult = connection.Query<clsTotalMemeberReport>(
+                return connection.Query<clsTotalMemeberReport>(
                     totalOfTotalMemberBuilder.RawSql,
                     totalOfTotalMemberBuilder.Parameters
                 );
-                return multipleResult;
             }
         }
 
@@ -526,12 +524,12 @@ namespace RenriNor.EventAttendanceDB
         /// Lists each check-in whose TimeIn falls in the span, inclusive, with its schedule. TimeIn
         /// is compared as raw text, so it must be stored in the same "yyyy-MM-dd HH:mm:ss" layout.
         /// </summary>
-        public static IEnumerable<clsAttendanceReport> listAttendanceReprot(DateTime fromDate, DateTime toDate)
+        public static IEnumerable<clsAttendanceReport> listAttendanceReport(DateTime fromDate, DateTime toDate)
         {
             SqlBuilder sqlBuilder = new SqlBuilder();
             // EmailAddress is returned under the name UniqueID, and the check-in and check-out
             // times are renamed to match clsAttendanceReport.
-            var guestAttendanceBuilder = sqlBuilder.AddTemplate(@"SELECT FirstName,LastName, EmailAddress as UniqueID, Company, BadgeID, StartTime, EndTime, TimeIn as CheckIn, TimeOut as Checkout, EventName 
+            var attendanceReportBuilder = sqlBuilder.AddTemplate(@"SELECT FirstName,LastName, EmailAddress as UniqueID, Company, BadgeID, StartTime, EndTime, TimeIn as CheckIn, TimeOut as Checkout, EventName 
                                                     FROM eventAttendance ea
                                                     JOIN  attendee a on ea.AttendeeID = a.ID
                                                     JOIN event e on ea.EventId = e.Id
@@ -543,11 +541,10 @@ namespace RenriNor.EventAttendanceDB
             {
                 connection.Open();
 
-                var multipleResult = connection.Query<clsAttendanceReport>(
-                    guestAttendanceBuilder.RawSql,
-                    guestAttendanceBuilder.Parameters
+                return connection.Query<clsAttendanceReport>(
+                    attendanceReportBuilder.RawSql,
+                    attendanceReportBuilder.Parameters
                 );
-                return multipleResult;
             }
         }
 
@@ -582,7 +579,7 @@ namespace RenriNor.EventAttendanceDB
         public int TotalMemberAfter { get; set; }
     }
     /// <summary>
-    /// Holds one check-in row of listAttendanceReprot. All fields are text as read from the
+    /// Holds one check-in row of listAttendanceReport. All fields are text as read from the
     /// database.
     /// </summary>
     public class clsAttendanceReport

@@ -306,17 +306,17 @@ namespace RenriNor.EventAttendanceDB
                 var lookup = new Dictionary<long, clsAttendee>();
                 conn.Query<clsAttendee, clsAttendeeTag, clsDepartment, clsAttendee>(selector.RawSql, (e, et, d) =>
                 {
-                    clsAttendee d1;
-                    if (!lookup.TryGetValue(e.ID, out d1))
+                    clsAttendee existingAttendee;
+                    if (!lookup.TryGetValue(e.ID, out existingAttendee))
                     {
                         if (d != null)
                             e.DepartmentName = d.Name;
-                        lookup.Add(e.ID, d1 = e);
+                        lookup.Add(e.ID, existingAttendee = e);
                     }
                     if (et != null)
-                        d1.AttendeeTags.Add(et);
+                        existingAttendee.AttendeeTags.Add(et);
 
-                    return d1;
+                    return existingAttendee;
                 }, selector.Parameters, splitOn: "ID,Id,Id");
 
                 return lookup.Values;
@@ -371,7 +371,7 @@ namespace RenriNor.EventAttendanceDB
         /// <param name="firstName"></param>
         /// <param name="lastName"></param>
         /// <returns>IEnumerable<clsAttendee></returns>
-        public static IEnumerable<clsAttendee> grtByNameSearch(String firstName, String lastName)
+        public static IEnumerable<clsAttendee> getByNameSearch(String firstName, String lastName)
         {
             try
             {
@@ -400,7 +400,7 @@ namespace RenriNor.EventAttendanceDB
             }
         }
 
-        public static IEnumerable<clsAttendee> grtByNameSearch(String ConnStr, String firstName, String lastName)
+        public static IEnumerable<clsAttendee> getByNameSearch(String ConnStr, String firstName, String lastName)
         {
             try
             {
@@ -434,7 +434,7 @@ namespace RenriNor.EventAttendanceDB
         /// <param name="fromDate">date from</param>
         /// <param name="toDate">date to </param>
         /// <returns>all attendee according to  filter parameter</returns>
-        public static IEnumerable<clsAttendee> getAlledeesByDateRange(long? deptId, long? tagID, bool isActive, string sortByColumn, string orderBy,  DateTime? fromDate, DateTime? toDate)
+        public static IEnumerable<clsAttendee> getAttendeesByDateRange(long? deptId, long? tagID, bool isActive, string sortByColumn, string orderBy,  DateTime? fromDate, DateTime? toDate)
         {
             // The sort column is written into ORDER BY, so only letters, digits and underscores
             // are accepted. Anything else falls back to FirstName.
@@ -471,17 +471,17 @@ namespace RenriNor.EventAttendanceDB
                 var lookup = new Dictionary<long, clsAttendee>();
                 conn.Query<clsAttendee, clsAttendeeTag, clsDepartment, clsAttendee>(selector.RawSql, (e, et, d) =>
                 {
-                    clsAttendee d1;
-                    if (!lookup.TryGetValue(e.ID, out d1))
+                    clsAttendee existingAttendee;
+                    if (!lookup.TryGetValue(e.ID, out existingAttendee))
                     {
                         if (d != null)
                             e.DepartmentName = d.Name;
-                        lookup.Add(e.ID, d1 = e);
+                        lookup.Add(e.ID, existingAttendee = e);
                     }
                     if (et != null)
-                        d1.AttendeeTags.Add(et);
+                        existingAttendee.AttendeeTags.Add(et);
 
-                    return d1;
+                    return existingAttendee;
                 }, selector.Parameters, splitOn: "ID,Id,Id");
 
                 return lookup.Values;
@@ -501,9 +501,7 @@ namespace RenriNor.EventAttendanceDB
             using (SQLiteConnection conn = BaseDB.getDefaultConnection())
             {
                 conn.Open();
-                List<clsAttendee> headers = conn.Query<clsAttendee>(selector.RawSql).ToList();
-
-                return headers;
+                return conn.Query<clsAttendee>(selector.RawSql).ToList();
             }
         }
 
@@ -519,9 +517,7 @@ namespace RenriNor.EventAttendanceDB
             using (SQLiteConnection conn = BaseDB.getDefaultConnection(ConnStr))
             {
                 conn.Open();
-                List<clsAttendee> headers = conn.Query<clsAttendee>(selector.RawSql).ToList();
-
-                return headers;
+                return conn.Query<clsAttendee>(selector.RawSql).ToList();
             }
         }
         /// <summary>

@@ -34,17 +34,17 @@ namespace RenriNor.EventAttendanceDB
         /// Removes every tag of the attendee; returns false when the attendee had none, which is
         /// not an error.
         /// </summary>
-        public static bool delete(long attenddeId)
+        public static bool delete(long attendeeId)
         {
             using (SQLiteConnection cnn = BaseDB.getDefaultConnection())
             {
                 cnn.Open();
-                return cnn.Execute("DELETE FROM attendeeTag WHERE AttendeeID = @Id;", new { Id = attenddeId }) > 0;
+                return cnn.Execute("DELETE FROM attendeeTag WHERE AttendeeID = @Id;", new { Id = attendeeId }) > 0;
             }
         }
 
 
-         public static IEnumerable<clsAttendeeTag> getByAttenddeId(long attendeeId)
+         public static IEnumerable<clsAttendeeTag> getByAttendeeId(long attendeeId)
         {
             try
             {

@@ -49,7 +49,7 @@ namespace RenriNor.EventAttendanceDB
         /// <summary>
         /// Reads every recurrence pattern row; the table is not filtered by event here.
         /// </summary>
-        public static IEnumerable<clsRecurrencePattern> getAllRecurringPattaern()
+        public static IEnumerable<clsRecurrencePattern> getAllRecurringPattern()
         {
             var builder = new SqlBuilder();
             var selector = builder.AddTemplate("SELECT * FROM recurrencePattern");

@@ -60,13 +60,13 @@ namespace RenriNor.EventAttendanceDB
                     conn.Open();
                     // The transaction makes the inserts and updates commit together; if either
                     // statement throws, disposing the connection without Commit rolls both back.
-                    var transcation = conn.BeginTransaction();
+                    var transaction = conn.BeginTransaction();
                     //new insert
-                    conn.Execute("insert into " + TBL_NAME + "(EventID, AttendeeID, TimeIn, TimeOut, EventScheduleID) values(@EventID, @AttendeeID, @TimeIn, @TimeOut, @EventScheduleID)", eventAttendance.Where(x => x.ID == 0).ToList(), transcation);
+                    conn.Execute("insert into " + TBL_NAME + "(EventID, AttendeeID, TimeIn, TimeOut, EventScheduleID) values(@EventID, @AttendeeID, @TimeIn, @TimeOut, @EventScheduleID)", eventAttendance.Where(x => x.ID == 0).ToList(), transaction);
                     // update existing one
-                    conn.Execute("update " + TBL_NAME + " SET TimeIn = @TimeIn, TimeOut = @TimeOut WHERE ID = @ID ", eventAttendance.Where(x => x.ID > 0).ToList(), transcation);
+                    conn.Execute("update " + TBL_NAME + " SET TimeIn = @TimeIn, TimeOut = @TimeOut WHERE ID = @ID ", eventAttendance.Where(x => x.ID > 0).ToList(), transaction);
                     // An empty list still commits, with nothing written.
-                    transcation.Commit();
+                    transaction.Commit();
                 }
 
             }
@@ -86,22 +86,22 @@ namespace RenriNor.EventAttendanceDB
             }
         }
 
-        public static bool update(clsEventAttendance evetAttendance)
+        public static bool update(clsEventAttendance eventAttendance)
         {
             using (SQLiteConnection cnn = BaseDB.getDefaultConnection())
             {
                 cnn.Open();
                 // Replaces all mapped columns of the row matched by its key, including times.
-                return cnn.Update<BaseEventAttendance>(evetAttendance);
+                return cnn.Update<BaseEventAttendance>(eventAttendance);
             }
         }
 
-        public static bool update(string ConnStr, clsEventAttendance evetAttendance)
+        public static bool update(string ConnStr, clsEventAttendance eventAttendance)
         {
             using (SQLiteConnection cnn = BaseDB.getDefaultConnection(ConnStr))
             {
                 cnn.Open();
-                return cnn.Update<BaseEventAttendance>(evetAttendance);
+                return cnn.Update<BaseEventAttendance>(eventAttendance);
             }
         }
 
@@ -138,8 +138,7 @@ namespace RenriNor.EventAttendanceDB
                 using (SQLiteConnection cnn = BaseDB.getDefaultConnection())
                 {
                     cnn.Open();
-                    var result = cnn.Query<clsEventAttendance>(selector.RawSql, selector.Parameters).FirstOrDefault();
-                    return result;
+                    return cnn.Query<clsEventAttendance>(selector.RawSql, selector.Parameters).FirstOrDefault();
                 }
             }
             catch (Exception)
@@ -162,8 +161,7 @@ namespace RenriNor.EventAttendanceDB
                 using (SQLiteConnection cnn = BaseDB.getDefaultConnection(ConnStr))
                 {
                     cnn.Open();
-                    var result = cnn.Query<clsEventAttendance>(selector.RawSql, selector.Parameters).FirstOrDefault();
-                    return result;
+                    return cnn.Query<clsEventAttendance>(selector.RawSql, selector.Parameters).FirstOrDefault();
                 }
             }
             catch (Exception)
@@ -178,15 +176,13 @@ namespace RenriNor.EventAttendanceDB
             {
                 EventID = eventID
             };
-            var builder = new SqlBuilder();
             using (SQLiteConnection cnn = BaseDB.getDefaultConnection())
             {
                 cnn.Open();
                 // Used to tell whether an event already has attendance, for example before it is
                 // changed or removed.
-                var strQuery = "SELECT COUNT(*) FROM " + TBL_NAME + " WHERE EventID = @EventID"; ;
-                var res = cnn.ExecuteScalar<long>(strQuery, param) > 0;
-                return res;
+                var strQuery = "SELECT COUNT(*) FROM " + TBL_NAME + " WHERE EventID = @EventID";
+                return cnn.ExecuteScalar<long>(strQuery, param) > 0;
             }
         }
         #endregion

@@ -100,8 +100,7 @@ namespace RenriNor.EventAttendanceDB
                 using (SQLiteConnection cnn = BaseDB.getDefaultConnection())
                 {
                     cnn.Open();
-                    var result = cnn.Query<clsEventGuestAttendence>(selector.RawSql, selector.Parameters).ToList();
-                    return result;
+                    return cnn.Query<clsEventGuestAttendence>(selector.RawSql, selector.Parameters).ToList();
                 }
             }
             catch (Exception)

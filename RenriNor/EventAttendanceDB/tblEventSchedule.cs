@@ -29,12 +29,12 @@ namespace RenriNor.EventAttendanceDB
                     conn.Open();
                     // If Execute throws, the transaction is never committed and is rolled back
                     // when the connection is disposed.
-                    var translation = conn.BeginTransaction();
-                    conn.Execute(@"insert into " + "eventSchedule" + "(EventID, StartTime, EndTime) values(@EventID, @StartTime, @EndTime)", eventSchedule, transaction: translation);
-                    translation.Commit();
+                    var transaction = conn.BeginTransaction();
+                    conn.Execute(@"insert into " + TBL_NAME + "(EventID, StartTime, EndTime) values(@EventID, @StartTime, @EndTime)", eventSchedule, transaction: transaction);
+                    transaction.Commit();
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 throw;
             }
@@ -54,7 +54,7 @@ namespace RenriNor.EventAttendanceDB
                     conn.Execute("update " + tblEventSchedule.TBL_NAME + " set EndTime = @EndTime where EventID = @EventID AND datetime('now','localtime') BETWEEN StartTime AND EndTime", new { EventID = eventId , EndTime = endDt});
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 throw;
             }
@@ -64,8 +64,7 @@ namespace RenriNor.EventAttendanceDB
             using (var conn = BaseDB.getDefaultConnection())
             {
                 conn.Open();
-                var res = conn.Execute("DELETE FROM " + tblEventSchedule.TBL_NAME + " WHERE EventID = @Id", new { Id = eventId });
-                return res > 0;
+                return conn.Execute("DELETE FROM " + tblEventSchedule.TBL_NAME + " WHERE EventID = @Id", new { Id = eventId }) > 0;
             }
         }
 
@@ -79,8 +78,7 @@ namespace RenriNor.EventAttendanceDB
             using (var conn = BaseDB.getDefaultConnection())
             {
                 conn.Open();
-                var res = conn.Execute("DELETE FROM " + tblEventSchedule.TBL_NAME + " WHERE EventID = @Id AND datetime(StartTime)> datetime('now','localtime')", new { Id = eventId });
-                return res > 0;
+                return conn.Execute("DELETE FROM " + tblEventSchedule.TBL_NAME + " WHERE EventID = @Id AND datetime(StartTime)> datetime('now','localtime')", new { Id = eventId }) > 0;
             }
         }
 
@@ -121,8 +119,6 @@ namespace RenriNor.EventAttendanceDB
                                 es.EventName = e.EventName;
                                 es.EventDescription = e.Description;
                                 es.EventLocation = e.Location;
-                                es.StartTime = es.StartTime;
-                                es.EndTime = es.EndTime;
                             }
 
                             lookup.Add(es.ID, existingEventSchedule = es);
@@ -139,7 +135,7 @@ namespace RenriNor.EventAttendanceDB
         /// Takes schedules that both start on or after startDate and end on or before endDate by
         /// date; unlike the daily query it does not filter on event status.
         /// </summary>
-        public static IEnumerable<clsEventSchedule> getMothwiseEventSchedule(DateTime startDate, DateTime endDate)
+        public static IEnumerable<clsEventSchedule> getMonthwiseEventSchedule(DateTime startDate, DateTime endDate)
         {
             var builder = new SqlBuilder();
             var startDateFormatted = startDate.ToString("yyyy-MM-dd");
@@ -169,8 +165,6 @@ namespace RenriNor.EventAttendanceDB
                                 es.EventName = e.EventName;
                                 es.EventDescription = e.Description;
                                 es.EventLocation = e.Location;
-                                es.StartTime = es.StartTime;
-                                es.EndTime = es.EndTime;
                             }
 
                             lookup.Add(es.ID, existingEventSchedule = es);
@@ -239,8 +233,6 @@ namespace RenriNor.EventAttendanceDB
                                 es.EventName = e.EventName;
                                 es.EventDescription = e.Description;
                                 es.EventLocation = e.Location;
-                                es.StartTime = es.StartTime;
-                                es.EndTime = es.EndTime;
                             }
 
                             lookup.Add(es.ID, existingEventSchedule = es);
@@ -431,14 +423,10 @@ namespace RenriNor.EventAttendanceDB
             }
         }
         /// <summary>
-        /// True when at least one schedule of the event has started by the local clock; the count
-        /// query decides the result.
+        /// True when at least one schedule of the event has started by the local clock.
         /// </summary>
         public static bool isAnyEventSchedulePassed(int eventID)
         {
-            var builder = new SqlBuilder();
-            var template = builder.AddTemplate("SELECT * FROM " + TBL_NAME + " WHERE EventID = @Id AND StartTime <= @CurrentDateTime " + " ORDER BY EndTime DESC ", new { Id = eventID , CurrentDateTime = DateTime.Now });
-
             using (var conn = BaseDB.getDefaultConnection())
             {
                 conn.Open();

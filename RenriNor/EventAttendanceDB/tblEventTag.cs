@@ -36,8 +36,7 @@ namespace RenriNor.EventAttendanceDB
             using (var conn = BaseDB.getDefaultConnection())
             {
                 conn.Open();
-                var res = conn.Execute("DELETE FROM eventTag WHERE EventId = @Id;", new { Id = eventId });
-                return res > 0;
+                return conn.Execute("DELETE FROM eventTag WHERE EventId = @Id;", new { Id = eventId }) > 0;
             }
         }
 

@@ -73,7 +73,7 @@ namespace RenriNor.EventAttendanceDB
             using (var conn = BaseDB.getDefaultConnection())
             {
                 conn.Open();
-                return (conn.ExecuteScalar<int>(template.RawSql, template.Parameters));
+                return conn.ExecuteScalar<int>(template.RawSql, template.Parameters);
             }
         }
         public static IEnumerable<clsTag> get()

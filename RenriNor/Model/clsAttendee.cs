@@ -49,31 +49,31 @@ namespace RenriNor.Model
                 else
                     imagePath = new System.Uri(System.IO.Path.Combine(Utils.GetImagesFolder(), Photo));
 
-                BitmapImage bi3;
+                BitmapImage bitmapImage;
                 try
                 {
-                    bi3 = new BitmapImage();
-                    bi3.BeginInit();
+                    bitmapImage = new BitmapImage();
+                    bitmapImage.BeginInit();
                     // OnLoad reads the whole file during EndInit, so the file is not left open or
                     // locked afterwards.
-                    bi3.CacheOption = BitmapCacheOption.OnLoad;
+                    bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                     // This skips WPF's image cache, so a replaced photo with the same path shows
                     // its new content.
-                    bi3.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                    bi3.UriSource = imagePath;
-                    bi3.EndInit();
-                    return bi3;
+                    bitmapImage.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                    bitmapImage.UriSource = imagePath;
+                    bitmapImage.EndInit();
+                    return bitmapImage;
                 }
                 catch (Exception)
                 {
                     imagePath = new System.Uri("pack://application:,,,/EventAttendance;component/Res/user-placeholder.jpg",UriKind.RelativeOrAbsolute);
-                    bi3 = new BitmapImage();
-                    bi3.BeginInit();
-                    bi3.CacheOption = BitmapCacheOption.OnLoad;
-                    bi3.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                    bi3.UriSource = imagePath;
-                    bi3.EndInit();
-                    return bi3;
+                    bitmapImage = new BitmapImage();
+                    bitmapImage.BeginInit();
+                    bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                    bitmapImage.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                    bitmapImage.UriSource = imagePath;
+                    bitmapImage.EndInit();
+                    return bitmapImage;
                 }
             }
         }

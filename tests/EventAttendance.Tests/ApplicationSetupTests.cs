@@ -56,7 +56,7 @@ namespace EventAttendance.Tests
             Assert.Empty(tblEvent.getAllEvents());
             Assert.Null(tblEventSchedule.getById(schedule.ID));
             Assert.False(tblEventAttendance.isAnyAttendanceExistsForEvent(schedule.EventID));
-            Assert.Empty(tblAttendeeTag.getByAttenddeId(attendee.ID));
+            Assert.Empty(tblAttendeeTag.getByAttendeeId(attendee.ID));
             Assert.True(ApplicationSetup.IsValidUserLogin("admin", "pw"));
         }
 

@@ -105,10 +105,10 @@ namespace EventAttendance.Tests
             var a = TestDatabase.AddAttendee("Tag", "Holder", "TH1");
             tblAttendeeTag.insertAttendeeTag(new clsAttendeeTag { AttendeeID = a.ID, TagID = 3 });
             tblAttendeeTag.insertAttendeeTag(new clsAttendeeTag { AttendeeID = a.ID, TagID = 4 });
-            Assert.Equal(new[] { 3, 4 }, tblAttendeeTag.getByAttenddeId(a.ID).Select(t => t.TagID).OrderBy(t => t));
+            Assert.Equal(new[] { 3, 4 }, tblAttendeeTag.getByAttendeeId(a.ID).Select(t => t.TagID).OrderBy(t => t));
 
             Assert.True(tblAttendeeTag.delete(a.ID));
-            Assert.Empty(tblAttendeeTag.getByAttenddeId(a.ID));
+            Assert.Empty(tblAttendeeTag.getByAttendeeId(a.ID));
             Assert.False(tblAttendeeTag.delete(a.ID));
         }
     }

@@ -34,7 +34,7 @@ namespace EventAttendance.Tests
         [Fact]
         public void RecurrencePatternsMatchTheEnum()
         {
-            var patterns = tblEvent.getAllRecurringPattaern().ToDictionary(p => p.ID, p => p.RecurrencePattern);
+            var patterns = tblEvent.getAllRecurringPattern().ToDictionary(p => p.ID, p => p.RecurrencePattern);
             Assert.Equal(Enum.GetValues(typeof(enumRecurrencePattern)).Cast<enumRecurrencePattern>().ToDictionary(p => (int)p, p => p.ToString()), patterns);
         }
 
@@ -55,7 +55,7 @@ namespace EventAttendance.Tests
             Assert.Equal(1, tblEventSchedule.countOfEventScheduleWhichCanNotBeChanged(first.EventID));
             Assert.True(tblEventSchedule.isAnyEventSchedulePassed(first.EventID));
 
-            var month = tblEventSchedule.getMothwiseEventSchedule(future.Date, future.Date.AddDays(1)).Single(s => s.EventID == first.EventID);
+            var month = tblEventSchedule.getMonthwiseEventSchedule(future.Date, future.Date.AddDays(1)).Single(s => s.EventID == first.EventID);
             Assert.Equal("Weekly sync", month.EventName);
             Assert.Equal("10:00 AM: Weekly sync", month.EventNameWithDate);
             Assert.Contains(tblEventSchedule.getDailyEventSchedule(past), s => s.ID == first.ID);

@@ -76,7 +76,7 @@ namespace EventAttendance.Tests
             var schedule = TestDatabase.AddEventWithSchedule("Attendance report", day, day.AddHours(2));
             CheckIn(schedule, TestDatabase.AddAttendee("Ada", "Report", "AR1", email: "ada@example.com"), day.AddMinutes(3));
 
-            var row = Assert.Single(ReportsClass.listAttendanceReprot(day.Date, day.Date.AddDays(1)));
+            var row = Assert.Single(ReportsClass.listAttendanceReport(day.Date, day.Date.AddDays(1)));
             Assert.Equal("ada@example.com", row.UniqueID);
             Assert.Equal("Attendance report", row.EventName);
             Assert.Equal(day.AddMinutes(3), DateTime.Parse(row.CheckIn));

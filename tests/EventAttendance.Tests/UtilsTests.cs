@@ -18,7 +18,7 @@ namespace EventAttendance.Tests
             Assert.Equal(Path.Combine(root, "PrintStickerResource", "PrintTemplate.rtf"), Utils.GetStickerFilePath("PrintTemplate.rtf"));
             Assert.Equal(Path.Combine(root, "Badges", "Visitor", "badge.xaml"), Utils.CombineWithBadgeFolder("Visitor", "badge.xaml"));
             // A rooted path is not kept inside the folder.
-            Assert.Equal("/elsewhere", Utils.CombileAppDataPath("/elsewhere"));
+            Assert.Equal("/elsewhere", Utils.CombineAppDataPath("/elsewhere"));
         }
 
         [Fact]
