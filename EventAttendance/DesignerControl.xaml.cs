@@ -329,7 +329,7 @@ namespace EventAttendance
             {
                 if (_oldName != null && isRenamed)
                     Directory.Delete(csGlobal.CombineWithBadgeFolder(_oldName), true);
-                ((this.Tag as ModalWithPage)).PageReturn(true);
+                (this.Tag as ModalWithPage).PageReturn(true);
             }
             else
             {
@@ -342,7 +342,7 @@ namespace EventAttendance
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            ((this.Tag as ModalWithPage)).PageReturn(false);
+            (this.Tag as ModalWithPage).PageReturn(false);
         }
     }
 }

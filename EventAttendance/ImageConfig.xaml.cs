@@ -62,7 +62,7 @@ namespace EventAttendance {
             // exact sizes.
             if (cbMaintainAspectRatio.IsChecked == true) {
                 double newWidth, newHeight;
-                maintainAspectRation(out newWidth, out newHeight);
+                maintainAspectRatio(out newWidth, out newHeight);
                 _img.Width = newWidth;
                 _img.Height = newHeight;
                 _element.isMaintainAspectRatio = true;
@@ -77,11 +77,11 @@ namespace EventAttendance {
             // Cleared so the next opening of this page shows the image's actual size instead of
             // the designer size.
             _element.isShowDesignerSize = false;
-            ((this.Tag as ModalWithPage)).PageReturn(true);
+            (this.Tag as ModalWithPage).PageReturn(true);
         }
         private void btnDeleteControl_Click(object sender, System.Windows.RoutedEventArgs e) {
             _isDeleted = true;
-            ((this.Tag as ModalWithPage)).PageReturn(true);
+            (this.Tag as ModalWithPage).PageReturn(true);
         }
 
         private void btnBrowse_Click(object sender, System.Windows.RoutedEventArgs e) {
@@ -112,7 +112,7 @@ namespace EventAttendance {
         /// result of 100x50. The int cast truncates, so 33.7 becomes 33. Needs an image source and
         /// numeric text, or double.Parse throws.
         /// </summary>
-        public void maintainAspectRation(out double newWidth, out double newHeight) {
+        public void maintainAspectRatio(out double newWidth, out double newHeight) {
             double ratioX = double.Parse(tbWidth.Text) / _img.Source.Width;
             double ratioY = double.Parse(tbHeight.Text) / _img.Source.Height;
             double ratio = Math.Min(ratioX, ratioY);

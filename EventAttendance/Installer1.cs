@@ -26,7 +26,7 @@ namespace EventAttendance
 
             // Users may read and run the program; only administrators may write to its folder,
             // since the program keeps its data under the user's application data.
-            var allowAll = new FileSystemAccessRule(
+            var readAndExecute = new FileSystemAccessRule(
                 sid,
                 FileSystemRights.ReadAndExecute,
                 AccessControlType.Allow
@@ -36,7 +36,7 @@ namespace EventAttendance
                 if (Directory.Exists(dest))
                 {
                     var acl = Directory.GetAccessControl(dest);
-                    acl.AddAccessRule(allowAll);
+                    acl.AddAccessRule(readAndExecute);
                     Directory.SetAccessControl(dest, acl);
                 }
             }

@@ -30,7 +30,7 @@ namespace EventAttendance {
             _label = label;
             _element = element;
 
-            tbLblText.Text = _label.Text.ToString();
+            tbLblText.Text = _label.Text;
 
             cbAutoSize.IsChecked = _element.autoSize;
             tbWidth.Text = _label.ActualWidth.ToString("#.00");
@@ -102,11 +102,11 @@ namespace EventAttendance {
             _element.isHCenter = cbHCenter.IsChecked.Value;
             _element.isVCenter = cbVCenter.IsChecked.Value;
 
-            ((this.Tag as ModalWithPage)).PageReturn(true);
+            (this.Tag as ModalWithPage).PageReturn(true);
         }
         private void btnDeleteControl_Click(object sender, System.Windows.RoutedEventArgs e) {
             _isDeleted = true;
-            ((this.Tag as ModalWithPage)).PageReturn(true);
+            (this.Tag as ModalWithPage).PageReturn(true);
         }
     }
 }

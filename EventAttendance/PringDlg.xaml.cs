@@ -55,7 +55,7 @@ namespace EventAttendance {
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e) {
-            ((this.Tag as ModalWithPage)).PageReturn(false);
+            (this.Tag as ModalWithPage).PageReturn(false);
         }
 
         /// <summary>

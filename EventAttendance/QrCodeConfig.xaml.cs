@@ -34,7 +34,6 @@ namespace EventAttendance {
             cbHCenter.IsChecked = element.isHCenter;
             cbVCenter.IsChecked = element.isVCenter;
         }
-        private RoutedUICommand changedIndex;
         private void btnLblSave_Click(object sender, System.Windows.RoutedEventArgs e) {
             // One value sets both sides, keeping the code square. For example, "120" gives
             // 120x120. Empty or non-numeric text is refused before anything is saved.

@@ -43,8 +43,8 @@ namespace EventAttendance
             string[] dirs = Directory.GetDirectories(GetBadgeFolder());
             foreach (var dir in dirs)
             {
-                clsBadge eB = readBadgeDetails(dir.Substring(dir.LastIndexOf("\\") + 1));
-                badges.Add(eB);
+                clsBadge badge = readBadgeDetails(dir.Substring(dir.LastIndexOf("\\") + 1));
+                badges.Add(badge);
             }
             return badges.OrderByDescending(b => b.lastModified).ToList<clsBadge>();
         }
@@ -55,8 +55,8 @@ namespace EventAttendance
             foreach (var dir in dirs)
             {
                 // Each badge's details are read from its own folder under folderPath.
-                clsBadge eB = JsonConvert.DeserializeObject<clsBadge>(File.ReadAllText(Path.Combine(dir, "badge.json")));
-                badges.Add(eB);
+                clsBadge badge = JsonConvert.DeserializeObject<clsBadge>(File.ReadAllText(Path.Combine(dir, "badge.json")));
+                badges.Add(badge);
             }
             return badges.OrderByDescending(b => b.lastModified).ToList<clsBadge>();
         }
@@ -210,9 +210,9 @@ namespace EventAttendance
 
         private static object OnCoerceDataContext(DependencyObject depObj, object value)
         {
-            var depObj1 = depObj as DataContextSpy;
-            if (depObj1 == null) return value;
-            if (depObj1.IsSynchronizedWithCurrentItem)
+            var spy = depObj as DataContextSpy;
+            if (spy == null) return value;
+            if (spy.IsSynchronizedWithCurrentItem)
             {
                 var view = CollectionViewSource.GetDefaultView(value);
                 if (view != null) return view.CurrentItem;

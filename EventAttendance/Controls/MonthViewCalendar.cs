@@ -41,7 +41,7 @@ namespace EventAttendance.Controls
             // BindMonthViewEvents does nothing while Appointments is null.
             this.SetValue(ScheduledeEventsProperty, new ObservableCollection<RenriNor.Model.clsEventSchedule>());
             refreshMonths(new DateTime(DateTime.Now.Year,DateTime.Now.Month,1));
-            this.EditCommand = new CommandHandler(() => MyAction(), _canExecute);
+            this.EditCommand = new CommandHandler(() => AddEventNow(), _canExecute);
             // Bindings such as EditCommand and Appointments resolve against the control itself.
             this.DataContext = this;
 
@@ -58,7 +58,7 @@ namespace EventAttendance.Controls
                 OnPropertyChanged("EditCommand");
             }
         }
-        public void MyAction()
+        public void AddEventNow()
         {
             DateTime startDate = DateTime.Now;
             DateTime endDate = startDate.AddMinutes(30);
@@ -115,13 +115,13 @@ namespace EventAttendance.Controls
             if (this.Appointments != null)
             {
 
-                var ievent = RenriNor.EventAttendanceDB.tblEventSchedule.getMonthwiseEventSchedule(startDate, endDateOfMonth);
+                var schedules = RenriNor.EventAttendanceDB.tblEventSchedule.getMonthwiseEventSchedule(startDate, endDateOfMonth);
 
                 // Clearing and refilling keeps the same collection instance, so anything bound to
                 // it sees the changes.
                 this.Appointments.Clear();
 
-                foreach (var item in ievent)
+                foreach (var item in schedules)
                 {
                     // Each schedule gets the handler so that clicking it opens its event for
                     // editing.

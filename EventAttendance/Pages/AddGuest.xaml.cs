@@ -77,7 +77,6 @@ namespace EventAttendance.Pages
                 string notification = ValidateGuests();
                 if (string.IsNullOrEmpty(notification))
                 {
-                    int arrayLength = Convert.ToInt32(ConfigurationManager.AppSettings["AllowedGuestCount"]);
                     foreach (GuestModel model in gridGuestList.Items)
                     {                        
                         // Rows with both names empty pass validation and are skipped here, so
@@ -96,7 +95,7 @@ namespace EventAttendance.Pages
                             // Each guest is inserted on its own. If an insert throws, earlier
                             // guests stay saved and the page stays open showing the generic
                             // message; Save again inserts only the rest.
-                            long id = tblEventGuestAttendence.add(eventGuest);
+                            tblEventGuestAttendence.add(eventGuest);
                             _savedGuests.Add(model);
                         }
                     }
@@ -120,8 +119,6 @@ namespace EventAttendance.Pages
         private string ValidateGuests()
         {
             StringBuilder strNotification = new StringBuilder();
-            int arrayLength = Convert.ToInt32(ConfigurationManager.AppSettings["AllowedGuestCount"]);
-            int index = 1;
             foreach (GuestModel model in gridGuestList.Items)
             {
                 
@@ -137,7 +134,6 @@ namespace EventAttendance.Pages
                 {
                     strNotification.Append("First Name is a required field. Please enter a value. " + Environment.NewLine);
                 }
-                index++;
             }
             return strNotification.ToString();
         }

@@ -107,31 +107,30 @@ namespace EventAttendance.Pages
         }
 
         //For Edit the Attendee
-        public AttendeeAddEdit(clsAttendee attenedee)
+        public AttendeeAddEdit(clsAttendee attendee)
         {
             InitializeComponent();
             VM = new DlgViewModel(this);
-            _attendee = attenedee;
+            _attendee = attendee;
             _State = enumState.Edit;
             initUI();
 
             // This replaces the list initUI just bound. Preselected tags must be instances from
             // this same list for SelectedItems to match them.
-            chkListTags = new List<clsTag>();
             chkListTags = EventAttendanceDB.tblTag.getAll().ToList();
             cmb_Tags.ItemsSource = chkListTags;
-            UpdateTagList(attenedee.ID);
+            UpdateTagList(attendee.ID);
         }
         /// <summary>
         /// Tags are matched by TagID. Each tag linked to the attendee is marked checked and added
         /// to the selection. Tags with no link are left as they are.
         /// </summary>
-        public void UpdateTagList(long attnedeeId)
+        public void UpdateTagList(long attendeeId)
         {
-            var AttendeeTagList = EventAttendanceDB.tblAttendeeTag.getByAttendeeId(attnedeeId).ToList();
+            var AttendeeTagList = EventAttendanceDB.tblAttendeeTag.getByAttendeeId(attendeeId).ToList();
             foreach (var item in chkListTags)
             {
-                var tag = AttendeeTagList.Where(x => x.TagID == item.Id && x.AttendeeID == attnedeeId).FirstOrDefault();
+                var tag = AttendeeTagList.Where(x => x.TagID == item.Id && x.AttendeeID == attendeeId).FirstOrDefault();
                 if (tag != null)
                 {
                     item.IsChecked = true;
@@ -143,11 +142,11 @@ namespace EventAttendance.Pages
         /// <summary>
         /// Only the state is set here; no tags are preselected.
         /// </summary>
-        public AttendeeAddEdit(clsAttendee attenedee,enumState state)
+        public AttendeeAddEdit(clsAttendee attendee,enumState state)
         {
             InitializeComponent();
             VM = new DlgViewModel(this);
-            _attendee = attenedee;
+            _attendee = attendee;
             _State = state;
             initUI();
         }
@@ -181,12 +180,10 @@ namespace EventAttendance.Pages
             main_binding.DataContext = _attendee;
             
             //Department ComboBox
-            cmbDepartmentList = new List<clsDepartment>();
             cmbDepartmentList = EventAttendanceDB.tblDepartment.getAll().ToList();
             cmb_Department.ItemsSource = cmbDepartmentList;
 
             //Tag Checklist
-            chkListTags = new List<clsTag>();
             chkListTags = EventAttendanceDB.tblTag.getAll().ToList();
             cmb_Tags.ItemsSource = chkListTags;
         }
@@ -290,7 +287,7 @@ namespace EventAttendance.Pages
                             foreach (clsTag tag in tagList)
                             {
                                 clsAttendeeTag tempAttendTag = new clsAttendeeTag();
-                                tempAttendTag.AttendeeID = Convert.ToInt64(Id); ;
+                                tempAttendTag.AttendeeID = Id;
                                 tempAttendTag.TagID = tag.Id;
                                 EventAttendanceDB.tblAttendeeTag.insertAttendeeTag(tempAttendTag);
                             }
@@ -479,7 +476,6 @@ namespace EventAttendance.Pages
 
 
 				string imgFolderPath = Utils.GetTempImagesFolder();
-				DirectoryInfo di = new DirectoryInfo(imgFolderPath);
 
 				if (!Directory.Exists(imgFolderPath))
 				{
@@ -490,11 +486,9 @@ namespace EventAttendance.Pages
 				ImagePath = System.IO.Path.Combine(imgFolderPath, thumbNailFileName);
 				// CreateNew throws if the random name already exists; the catch below then clears
 				// ImagePath.
-				FileStream imgStream = File.Open(ImagePath, FileMode.CreateNew) as FileStream;
+				FileStream imgStream = File.Open(ImagePath, FileMode.CreateNew);
 
 				bmp.Save(imgStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-
-				System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
 
 				// The bitmap and stream are released before BitmapImage reads the file back.
 				bmp.Dispose();

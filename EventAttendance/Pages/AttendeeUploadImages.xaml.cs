@@ -53,7 +53,7 @@ namespace EventAttendance.Pages
             ComboBoxItem selectedIdTemplate = (ComboBoxItem)cmbPrefixType.SelectedItem;
             // The type is the ComboBoxItem's x:Name, matched below as "BadgeId" or "SecondaryId".
             // Renaming those items in the XAML breaks the mapping.
-            string type = selectedIdTemplate != null ? selectedIdTemplate.Name.ToString() : string.Empty;
+            string type = selectedIdTemplate != null ? selectedIdTemplate.Name : string.Empty;
             // Both checks run, so with no folder and no type the user gets two messages in turn.
             bool filesUploaded = true;
             //Validation

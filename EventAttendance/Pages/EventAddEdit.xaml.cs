@@ -69,7 +69,7 @@ namespace EventAttendance.Pages
             }
         }
         /// <summary>
-        /// Indexed by Iso8601WeekNumber, whose results run from 0 to 4.
+        /// Indexed by WeekOfMonthIndex, whose results run from 0 to 4.
         /// </summary>
         public string[] weekString = new string[] { "First", "Second", "Third", "Fourth", "Fifth", "Sixth" };
         public EventAddEdit()
@@ -125,11 +125,9 @@ namespace EventAttendance.Pages
             main_binding.DataContext = null;
             main_binding.DataContext = _event;
             
-            listDepartment = new List<clsDepartment>();
             listDepartment = EventAttendanceDB.tblDepartment.getAll().ToList<clsDepartment>();
             cmb_Department.ItemsSource = listDepartment;
 
-            listTags = new List<clsTag>();
             listTags = EventAttendanceDB.tblTag.getAll().ToList<clsTag>();
             cmb_Tags.ItemsSource = listTags;
 
@@ -141,7 +139,6 @@ namespace EventAttendance.Pages
             listEarlyAttendence.Add(60);
             cmb_EarlyAttendance.ItemsSource = listEarlyAttendence;
 
-            listRecurringPattern = new List<clsRecurrencePattern>();
             listRecurringPattern = EventAttendanceDB.tblEvent.getAllRecurringPattern().ToList<clsRecurrencePattern>();
             cmb_RecurrencePattern.ItemsSource = listRecurringPattern;
             
@@ -305,7 +302,7 @@ namespace EventAttendance.Pages
                     
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // throw; rethrows while keeping the original stack trace.
                 throw;
@@ -314,7 +311,7 @@ namespace EventAttendance.Pages
 
         private int WeekOfMonth(DateTime startDatetime)
         {
-            return Iso8601WeekNumber(startDatetime);
+            return WeekOfMonthIndex(startDatetime);
         }
 
         private void AddOrUpdateEventSchedule(clsEvent objEvent, DateTime startDatetime, DateTime endDatetime, bool isEdit)
@@ -364,7 +361,6 @@ namespace EventAttendance.Pages
                     else if (objEvent.RecurrencePatternID == 2)//Days of week
                     {
                         List<int> weekDaysArray = getSelectedWeekDaysList();
-                        clsEventSchedule objSchedule = new clsEventSchedule();
                         DateTime currentDayTime = (DateTime.Now.Date + startDatetime.TimeOfDay);
                         // Steps back to the Sunday of the week that holds the start date, or
                         // today's date on edit. DayOfWeek counts Sunday as 0. Example: a Wednesday
@@ -452,7 +448,7 @@ namespace EventAttendance.Pages
                     //MonthUpdaateValues
                     else if (objEvent.RecurrencePatternID == 3)//Every
                     {
-                        int week = Iso8601WeekNumber(startDatetime);
+                        int week = WeekOfMonthIndex(startDatetime);
                         int weekDay = (int)startDatetime.DayOfWeek;
                         for (int i = 0; ; i++)
                         {
@@ -541,7 +537,7 @@ namespace EventAttendance.Pages
                     EventAttendanceDB.tblEventSchedule.insert(objEventScheduleList);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -635,13 +631,12 @@ namespace EventAttendance.Pages
 
         private void cmb_RecurrencePattern_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            string value = ((clsRecurrencePattern)cmb_RecurrencePattern.SelectedItem).RecurrencePattern;
             int id = ((clsRecurrencePattern)cmb_RecurrencePattern.SelectedItem).ID;
             stkPanelWeekDays.Visibility = (id == 2) ? Visibility.Visible : Visibility.Collapsed;
             stkPanelWeekDays.IsEnabled = (id == 2) ? true : false;
             stkPanelMonthRecuuringType.Visibility = (id == 3) ? Visibility.Visible : Visibility.Collapsed;
             DateTime date = Convert.ToDateTime(dtpStartDate.Text);
-            int week = Iso8601WeekNumber(date);
+            int week = WeekOfMonthIndex(date);
             rdoOnDateOfEachMonth.Content = "On " + Convert.ToDateTime(dtpStartDate.Text).Day.ToString() + " of each month";
             rdoOEveryCurrentDay.Content = "On every " + weekString[week] + " " + Convert.ToDateTime(dtpStartDate.Text).DayOfWeek.ToString();
             if (id == 1)//Day
@@ -658,7 +653,7 @@ namespace EventAttendance.Pages
         /// 15–21 give 2, 29–31 give 4. The result indexes weekString and drives the monthly
         /// weekday jump.
         /// </summary>
-        public static int Iso8601WeekNumber(DateTime dt)
+        public static int WeekOfMonthIndex(DateTime dt)
         {
             return (dt.Day - 1) / 7;
         }
@@ -669,11 +664,11 @@ namespace EventAttendance.Pages
             {
                 // An empty or unparsable date leaves the labels unchanged.
                 DateTime date = Convert.ToDateTime(dtpStartDate.Text);
-                int week = Iso8601WeekNumber(date);
+                int week = WeekOfMonthIndex(date);
                 rdoOEveryCurrentDay.Content = "On every " + weekString[week] + " " + Convert.ToDateTime(dtpStartDate.Text).DayOfWeek.ToString();
                 rdoOnDateOfEachMonth.Content = "On " + Convert.ToDateTime(dtpStartDate.Text).Day.ToString() + " of each month";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

@@ -43,7 +43,7 @@ namespace EventAttendance.Pages
         DispatcherTimer dispatcherTimer;
         private enumState _State = enumState.New;
         clsAttendee _attendee;
-        public string abc = "";
+        public string lastReadCardID = "";
 
         public enumState State
         {
@@ -195,13 +195,13 @@ namespace EventAttendance.Pages
 
                             if (!string.IsNullOrEmpty(sID))
                             {
-                                abc = sID;
+                                lastReadCardID = sID;
                                 // Controls must be touched on the UI thread. Invoke is
                                 // synchronous, so the whole Enter handler, including any modal it
                                 // opens, finishes before this thread resumes polling.
                                 Dispatcher.Invoke(new Action(() =>
                                 {
-                                    txtBadgeID.Text = abc;
+                                    txtBadgeID.Text = lastReadCardID;
                                     btnEnter.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                                 }));
                                 // After a read, polling pauses 1550 ms before the next device
@@ -458,8 +458,8 @@ namespace EventAttendance.Pages
                         ModalWithPage.ShowModalWithPage(new EventOngoingList(tmpListSchedule));
                         if (IsEvtScheduleSelectedForMark)
                         {
-                            clsEvent oEvent1 = EventAttendanceDB.tblEvent.getById(SelectedOngoingEventSchedule.EventID);
-                            AddOrUpdateEventAttendance(SelectedOngoingEventSchedule, oEvent1, _attendee);
+                            clsEvent selectedEvent = EventAttendanceDB.tblEvent.getById(SelectedOngoingEventSchedule.EventID);
+                            AddOrUpdateEventAttendance(SelectedOngoingEventSchedule, selectedEvent, _attendee);
                         }
                     }
                 }
@@ -780,24 +780,23 @@ namespace EventAttendance.Pages
                     {
                         using (StreamReader sr = File.OpenText(file))
                         {
-                            string s = ""; string xx = "";
-                            s = sr.ReadToEnd();
+                            string template = sr.ReadToEnd();
                             // Placeholders are replaced in this order by plain text substitution;
                             // a value containing a later placeholder word, such as a name
                             // containing "BadgeID", is replaced again, and any template text
                             // holding these words changes too.
-                            xx = s.Replace("EventName", eventName);
-                            xx = xx.Replace("EmployeeName", attendeeName);
-                            xx = xx.Replace("BadgeID", badgeId);
-                            xx = xx.Replace("EmployeeID", attendeeId);
-                            xx = xx.Replace("PrintDate", DateTime.Now.ToString("MM/dd/yyyy"));
-                            xx = xx.Replace("AuthNo", md5);
-                            xx = xx.Replace("UniqueID", UniqueID);
-                            xx = xx.Replace("SecondaryID", SecondaryID);
+                            string receipt = template.Replace("EventName", eventName);
+                            receipt = receipt.Replace("EmployeeName", attendeeName);
+                            receipt = receipt.Replace("BadgeID", badgeId);
+                            receipt = receipt.Replace("EmployeeID", attendeeId);
+                            receipt = receipt.Replace("PrintDate", DateTime.Now.ToString("MM/dd/yyyy"));
+                            receipt = receipt.Replace("AuthNo", md5);
+                            receipt = receipt.Replace("UniqueID", UniqueID);
+                            receipt = receipt.Replace("SecondaryID", SecondaryID);
 
                             // ASCII encoding turns every non-ASCII character, such as accented
                             // letters in names, into "?".
-                            var byteArray = Encoding.ASCII.GetBytes(xx);
+                            var byteArray = Encoding.ASCII.GetBytes(receipt);
                             using (var stream = new MemoryStream(byteArray))
                             {
                                 rtb.LoadFile(stream, System.Windows.Forms.RichTextBoxStreamType.RichText);
@@ -874,15 +873,14 @@ namespace EventAttendance.Pages
 
         public string MD5CalcString(string strData)
         {
-            MD5CryptoServiceProvider x = new MD5CryptoServiceProvider();
-            byte[] bs = null;
+            MD5CryptoServiceProvider md5Provider = new MD5CryptoServiceProvider();
+            byte[] dataBytes = null;
             byte[] md5RetByte = null;
 
             // The UTF-8 bytes of the input are hashed, so the same text always gives the same
             // digest.
-            bs = Encoding.UTF8.GetBytes(strData);
-            md5RetByte = x.ComputeHash(bs);
-            x = null;
+            dataBytes = Encoding.UTF8.GetBytes(strData);
+            md5RetByte = md5Provider.ComputeHash(dataBytes);
             return Helper.ByteArrayToString(md5RetByte);
         }
     }

@@ -47,8 +47,8 @@ namespace EventAttendance.Pages
             // that .rdlc. Any value other than 1 to 7 gets the general attendance report.
             if (reportType == 1)
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAllEventSchedulesWithEvents(dtFromDate, dtToDate).ToList());
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                DataTable reportTable = ToDataTable(ReportsClass.listAllEventSchedulesWithEvents(dtFromDate, dtToDate).ToList());
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 // Dates are passed as text in the current culture's short date format, so the
                 // report shows them as they look on this machine.
                 reportParameters = new ReportParameter[] {
@@ -56,89 +56,89 @@ namespace EventAttendance.Pages
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString()),
                     new ReportParameter("RP_PrintDate", System.DateTime.Now.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else if (reportType == 2)
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listEventsWithAttendees(dtFromDate, dtToDate).ToList());
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                DataTable reportTable = ToDataTable(ReportsClass.listEventsWithAttendees(dtFromDate, dtToDate).ToList());
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString()),
                     new ReportParameter("RP_PrintDate", System.DateTime.Now.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else if (reportType == 3)
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAttendanceByTimePeriod(dtFromDate, dtToDate).ToList());
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                DataTable reportTable = ToDataTable(ReportsClass.listAttendanceByTimePeriod(dtFromDate, dtToDate).ToList());
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 // This report declares no print date, so only the range is sent.
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else if (reportType == 4)
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAttendeesAndEvents(dtFromDate, dtToDate).ToList());
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                DataTable reportTable = ToDataTable(ReportsClass.listAttendeesAndEvents(dtFromDate, dtToDate).ToList());
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else if (reportType == 5)
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAttendeesWithEvents(dtFromDate, dtToDate).ToList());
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                DataTable reportTable = ToDataTable(ReportsClass.listAttendeesWithEvents(dtFromDate, dtToDate).ToList());
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString()),
                     new ReportParameter("RP_PrintDate", System.DateTime.Now.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else if (reportType == 6)
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listGuestAttendance(dtFromDate, dtToDate).ToList());
+                DataTable reportTable = ToDataTable(ReportsClass.listGuestAttendance(dtFromDate, dtToDate).ToList());
                 // This report type alone binds its data under "dsEventGuest" instead of
                 // "dsReport".
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsEventGuest", dtAllEventSchedules);
+                ReportDataSource reportDataSource = new ReportDataSource("dsEventGuest", reportTable);
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString()),
                     new ReportParameter("RP_PrintDate", System.DateTime.Now.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else if (reportType == 7)
             {
                 // Filled by the call through ref. The value is not used further on this page.
-                string userLogoString = string.Empty;
+                string errorMsg = string.Empty;
                 // This report ignores the date range. It is filtered by event and badge, which
                 // both default to 0 when the caller leaves them out.
-                List<clsTotalMemeberReport> TotalMemeberReport = ReportsClass.listTotalMemberReport(EventId, BadgeId, ref userLogoString).ToList();
-                DataTable dtAllEventSchedules = ToDataTable(TotalMemeberReport);
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                List<clsTotalMemeberReport> TotalMemeberReport = ReportsClass.listTotalMemberReport(EventId, BadgeId, ref errorMsg).ToList();
+                DataTable reportTable = ToDataTable(TotalMemeberReport);
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 // The badge is sent as its number in text form, so a badge of 0 shows as "0".
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_BadgeId", BadgeId.ToString()),
                     new ReportParameter("RP_EventName", EventName)
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             else
             {
-                DataTable dtAllEventSchedules = ToDataTable(ReportsClass.listAttendanceReport(dtFromDate, dtToDate).ToList());
-                ReportDataSource dsAllEventSchedules = new ReportDataSource("dsReport", dtAllEventSchedules);
+                DataTable reportTable = ToDataTable(ReportsClass.listAttendanceReport(dtFromDate, dtToDate).ToList());
+                ReportDataSource reportDataSource = new ReportDataSource("dsReport", reportTable);
                 reportParameters = new ReportParameter[] {
                     new ReportParameter("RP_FromDate", dtFromDate.ToShortDateString()),
                     new ReportParameter("RP_ToDate", dtToDate.ToShortDateString())
                 };
-                this.rvEventAttendancePro.LocalReport.DataSources.Add(dsAllEventSchedules);
+                this.rvEventAttendancePro.LocalReport.DataSources.Add(reportDataSource);
             }
             // The definition is picked after the data sources are added. SetParameters must still
             // come after this line, because parameters are checked against the loaded definition.

@@ -80,8 +80,8 @@ namespace EventAttendance.Pages
 
         private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
-            var i = cmbReportType.SelectedValue;
-            if (i == null)
+            var selectedReportType = cmbReportType.SelectedValue;
+            if (selectedReportType == null)
             {
                 MessageBox.Show("Please select Report Type");
                 return;
@@ -95,7 +95,7 @@ namespace EventAttendance.Pages
             // are still included.
             dtToDate = dtToDate.AddDays(1);
             DateTime dtNewToDate = dtToDate.AddSeconds(-1);
-            Init(dtFromDate, dtNewToDate, (int)i);
+            Init(dtFromDate, dtNewToDate, (int)selectedReportType);
         }
 
         private void dtpToDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)

@@ -49,7 +49,6 @@ namespace EventAttendance.PrintHelper
         {
             this.inMemoryPackageName = "memorystream://eap_badge.xps";
             this.packageUri = new Uri(this.inMemoryPackageName);
-            this.details = details;
             this._badge = badge;
             this.details = RenriNor.Model.BadgeUtils.getBadgeTypeDetails(badge.type);
             this._attendees = attendees;
@@ -269,13 +268,12 @@ namespace EventAttendance.PrintHelper
         {
             // The search text is regex-escaped because "$" is special in a pattern, and "$" in the
             // replacement is doubled so attendee data is not read as a group reference.
-            string result = Regex.Replace(
+            return Regex.Replace(
                 input,
                 Regex.Escape(search),
                 replacement.Replace("$", "$$"),
                 RegexOptions.IgnoreCase
             );
-            return result;
         }
         void printDocument(FlowDocument flowDocument, RenriNor.Model.clsBadgeDetail details, bool IsShowDialog, string PrinterName)
         {
