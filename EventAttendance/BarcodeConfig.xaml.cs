@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using RenriNor.Enums;
 using RenriNor.Model;
 
 namespace EventAttendance
@@ -71,7 +72,7 @@ namespace EventAttendance
             double height;
             if (!Double.TryParse(tbHeight.Text, out height))
             {
-                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Height must be a number."));
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox((int)enumMessageType.ErrorMsg, "Height must be a number."));
                 return;
             }
             _img.Height = height;

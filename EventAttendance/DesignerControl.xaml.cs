@@ -10,6 +10,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using EventAttendance.HelperClasses;
 using EventAttendance.Pages;
+using RenriNor.Enums;
 using RenriNor.Model;
 using static RenriNor.Model.BadgeUtils;
 
@@ -244,7 +245,7 @@ namespace EventAttendance
             catch (Exception ex)
             {
                 image.Source = null;
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, ex.Message));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, ex.Message));
             }
         }
         #endregion
@@ -306,12 +307,12 @@ namespace EventAttendance
             bool isRenamed = !string.Equals(name, _oldName, StringComparison.OrdinalIgnoreCase);
             if (name.Length == 0)
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please enter a badge name."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please enter a badge name."));
                 return;
             }
             if (isRenamed && csGlobal.badgeWithSameNameExists(name))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "A badge with the name \"" + name + "\" already exists."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "A badge with the name \"" + name + "\" already exists."));
                 return;
             }
 
@@ -336,7 +337,7 @@ namespace EventAttendance
                 foreach (ContentControl ctrl in _canvas.Children)
                     if (((clsElement)ctrl.Tag).type == (int)enumElement.BARCODE || ((clsElement)ctrl.Tag).type == (int)enumElement.QRCODE)
                         renderCode(ctrl);
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The badge could not be saved."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "The badge could not be saved."));
             }
         }
 

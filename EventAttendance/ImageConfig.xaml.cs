@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.ComponentModel;
 using Microsoft.Win32;
@@ -55,7 +56,7 @@ namespace EventAttendance {
             // Empty or non-numeric sizes are refused before anything is saved.
             double width, height;
             if (!double.TryParse(tbWidth.Text, out width) || !double.TryParse(tbHeight.Text, out height)) {
-                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Width and height must be numbers."));
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox((int)enumMessageType.ErrorMsg, "Width and height must be numbers."));
                 return;
             }
             // With aspect ratio kept, the typed width and height act as a bounding box rather than

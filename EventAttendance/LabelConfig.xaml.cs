@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.ComponentModel;
 
@@ -67,7 +68,7 @@ namespace EventAttendance {
             // Without auto size, empty or non-numeric sizes are refused before anything is saved.
             double width = 0, height = 0;
             if (!cbAutoSize.IsChecked.Value && (!double.TryParse(tbWidth.Text, out width) || !double.TryParse(tbHeight.Text, out height))) {
-                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Width and height must be numbers."));
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox((int)enumMessageType.ErrorMsg, "Width and height must be numbers."));
                 return;
             }
             _label.Text = tbLblText.Text;

@@ -1,5 +1,6 @@
 using EventAttendance.Pages;
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System;
 using System.Windows;
@@ -78,7 +79,7 @@ namespace EventAttendance
                     {
                         // A failed sign-in keeps this page open and returns focus to the user name
                         // box.
-                        ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please provide valid login details."));
+                        ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please provide valid login details."));
                         txtUserName.Focus();
                     }
                 }

@@ -1,4 +1,5 @@
 using EventAttendance.Pages;
+using RenriNor.Enums;
 using RenriNor.Model;
 using MaterialDesignThemes.Wpf;
 using Microsoft.Win32;
@@ -299,7 +300,7 @@ namespace EventAttendance
                         // exists. SaveFileDialog asks before overwriting by default, so that case
                         // means the user chose to replace the file.
                         File.Copy(Utils.GetDBFilePath(), dlg.FileName);
-                        ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The Database file has copied successfully to your selected location."));
+                        ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "The Database file has copied successfully to your selected location."));
                     }
                     catch (Exception ex)
                     {
@@ -310,7 +311,7 @@ namespace EventAttendance
                         {
                             File.Delete(dlg.FileName);
                             File.Copy(Utils.GetDBFilePath(), dlg.FileName);
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The Database file has copied successfully to your selected location."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "The Database file has copied successfully to your selected location."));
                         }
                         else
                             throw ex;

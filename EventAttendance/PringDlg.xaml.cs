@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.Linq;
 using RenriNor.EventAttendanceDB;
@@ -89,7 +90,7 @@ namespace EventAttendance {
                     deptId = (cmbDept.SelectedItem as clsDepartment).Id;
                 } else if (rb == rbSearch) {
                     if (lbAttendees.SelectedIndex == -1) {
-                        ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please select an attendee to print badge for."));
+                        ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please select an attendee to print badge for."));
                         return false;
                     }
                     attendee = (clsAttendee)lbAttendees.SelectedItem;
@@ -119,7 +120,7 @@ namespace EventAttendance {
                 attendees.Add(employee);
             }
             if (attendees.Count == 0) {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "No Attendees found."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "No Attendees found."));
                 return null;
             }
 
@@ -140,7 +141,7 @@ namespace EventAttendance {
                             PrintHelper.PrintHelper printHelper = new PrintHelper.PrintHelper(_badge, attendees);
                             printHelper.printDoc(true, string.Empty);
                         } catch (Exception ex) {
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The badges could not be printed. " + ex.Message));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "The badges could not be printed. " + ex.Message));
                         } finally {
                             // Cleared in finally so the busy overlay stops even when printing
                             // throws.
@@ -157,7 +158,7 @@ namespace EventAttendance {
                                 PrintHelper.PrintHelper printHelper = new PrintHelper.PrintHelper(_badge, attendees);
                                 printHelper.generatePdf(saveFileDialog.FileName);
                             } catch (Exception ex) {
-                                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The PDF could not be made or opened. " + ex.Message));
+                                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "The PDF could not be made or opened. " + ex.Message));
                             } finally {
                                 biBusy.IsBusy = false;
                             }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -39,7 +40,7 @@ namespace EventAttendance {
             // 120x120. Empty or non-numeric text is refused before anything is saved.
             double size;
             if (!double.TryParse(tbSize.Text, out size)) {
-                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(2, "Size must be a number."));
+                ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox((int)enumMessageType.ErrorMsg, "Size must be a number."));
                 return;
             }
             _img.Height = _img.Width = size;

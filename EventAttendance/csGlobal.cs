@@ -165,7 +165,7 @@ namespace EventAttendance
                 var eleComp = ctrl.Tag as clsElement;                               
                 if (ctrl is ContentControl)
                 {
-                    if (eleComp.type == 1)
+                    if (eleComp.type == (int)enumElement.IMAGE)
                     {
                         var image = (ctrl as ContentControl).Content as Image;
                         var imgName = "img_" + i.ToString() + ".png";                        

@@ -5,6 +5,7 @@ using System.Configuration;
 using System.Data.SQLite;
 using System.Windows;
 using System.Windows.Controls;
+using RenriNor.Enums;
 using RenriNor.Model;
 using WebEye.Controls.Wpf;
 using log4net;
@@ -103,12 +104,12 @@ namespace EventAttendance.Pages
                 }
                 else
                 {
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, notification));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, notification));
                 }
             }
             catch (Exception)
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Something went wrong"));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Something went wrong"));
             }
         }
 

@@ -10,6 +10,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 
+using RenriNor.Enums;
 using RenriNor.Model;
 using EventAttendanceDB = RenriNor.EventAttendanceDB;
 using System.IO;
@@ -254,7 +255,7 @@ namespace EventAttendance.Pages
                                 tempAttendTag.TagID = tag.Id;
                                 EventAttendanceDB.tblAttendeeTag.insertAttendeeTag(tempAttendTag);
                             }
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Attendee Updated Successfully."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Attendee Updated Successfully."));
                             // The saved object is released so this page no longer refers to it.
                             _attendee = new clsAttendee();
                             AttendeeList.IsDataModified = true;
@@ -262,7 +263,7 @@ namespace EventAttendance.Pages
                         }
                         else
                         {
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Updating Tag."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Updating Tag."));
                         }
                     }
                     else
@@ -292,14 +293,14 @@ namespace EventAttendance.Pages
                                 EventAttendanceDB.tblAttendeeTag.insertAttendeeTag(tempAttendTag);
                             }
 
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Attendee Added successfully."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Attendee Added successfully."));
                             _attendee = new clsAttendee();
                             AttendeeList.IsDataModified = true;
                             (this.Tag as ModalWithPage).PageReturn(true);
                         }
                         else
                         {
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Adding Tag."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Adding Tag."));
                         }
                     }
                 }
@@ -435,7 +436,7 @@ namespace EventAttendance.Pages
 			if (cameraId == null)
 			{
 				//No Camera Device present to take Photo
-				ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox(3, "No Image Capturing device detected."));
+				ModalWithPage.ShowModalWithPage(new Pages.CustomMessageBox((int)enumMessageType.WarningMsg, "No Image Capturing device detected."));
 			}
 			else
 			{

@@ -1,4 +1,5 @@
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System;
 using System.Collections.Generic;
@@ -147,9 +148,9 @@ namespace EventAttendance.Pages
             if (Helper.IsConfirmMsgStatusYes)
             {
                 if (tblAttendee.deleteAll())
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "All attendees deactivated successfully."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "All attendees deactivated successfully."));
                 else
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(3, "There are no active attendees to deactivate."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.WarningMsg, "There are no active attendees to deactivate."));
                 IsDataModified = true;
                 reloadIfModified();
             }

@@ -1,5 +1,6 @@
 using Microsoft.VisualBasic.FileIO;
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System;
 using System.Collections.Generic;
@@ -64,7 +65,7 @@ namespace EventAttendance.Pages
         {
             if (string.IsNullOrEmpty(_selectedFilePath))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(3, "Please select a CSV file to upload."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.WarningMsg, "Please select a CSV file to upload."));
                 return;
             }
 
@@ -137,7 +138,7 @@ namespace EventAttendance.Pages
             dgFailedRows.ItemsSource = failedRows;
             dgFailedRows.Visibility = failedRows.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
             txtResult.Text = addedCount + " attendee(s) uploaded, " + failedRows.Count + " row(s) failed.";
-            ModalWithPage.ShowModalWithPage(new CustomMessageBox(failedRows.Count == 0 ? 1 : 3, txtResult.Text));
+            ModalWithPage.ShowModalWithPage(new CustomMessageBox(failedRows.Count == 0 ? (int)enumMessageType.SuccessMsg : (int)enumMessageType.WarningMsg, txtResult.Text));
         }
 
         private static string getField(string[] fields, int index)

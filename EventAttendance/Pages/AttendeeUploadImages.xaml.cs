@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -60,14 +61,14 @@ namespace EventAttendance.Pages
 
             if (string.IsNullOrEmpty(_selectedFolderPath))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(3, "Please Select Folder to upload images"));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.WarningMsg, "Please Select Folder to upload images"));
                 filesUploaded = false;
             }
 
 
             if (string.IsNullOrEmpty(type))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please Select Type of ID to upload images"));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please Select Type of ID to upload images"));
                 filesUploaded = false;
             }
 
@@ -145,7 +146,7 @@ namespace EventAttendance.Pages
                     }
                 }
                 if (failedFiles.Length > 0)
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "These images were not uploaded:" + Environment.NewLine + failedFiles));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "These images were not uploaded:" + Environment.NewLine + failedFiles));
             }
         }
 

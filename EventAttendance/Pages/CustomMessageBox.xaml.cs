@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using RenriNor.Enums;
 
 namespace EventAttendance.Pages
 {
@@ -49,7 +50,7 @@ namespace EventAttendance.Pages
             VM = new DlgViewModel(this);
             txtBlkMessage.Text = msgString;
 
-            VM.Title = msgTypeCode == 1 ? "Success Message" : (msgTypeCode == 2 ? "Error Message" : "Warnnig Message");
+            VM.Title = msgTypeCode == (int)enumMessageType.SuccessMsg ? "Success Message" : (msgTypeCode == (int)enumMessageType.ErrorMsg ? "Error Message" : "Warnnig Message");
 
             if (isAutoClose)
             {
@@ -76,7 +77,7 @@ namespace EventAttendance.Pages
             VM = new DlgViewModel(this);
             txtBlkMessage.Text = msgString;
 
-            VM.Title = msgTypeCode == 1 ? "Success Message" : (msgTypeCode == 2 ? "Error Message" : "Warnnig Message");
+            VM.Title = msgTypeCode == (int)enumMessageType.SuccessMsg ? "Success Message" : (msgTypeCode == (int)enumMessageType.ErrorMsg ? "Error Message" : "Warnnig Message");
 
         }
 

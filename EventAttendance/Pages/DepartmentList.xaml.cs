@@ -1,4 +1,5 @@
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.ComponentModel;
 using System.Windows;
@@ -82,13 +83,13 @@ namespace EventAttendance.Pages
             string name = txtName.Text.Trim();
             if (string.IsNullOrEmpty(name))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please enter department name."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please enter department name."));
                 return;
             }
             // The department being edited is left out, so it may keep its own name.
             if (tblDepartment.IsDepartmentExist(name, _departmentId))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Department \"" + name + "\" already exists."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Department \"" + name + "\" already exists."));
                 return;
             }
 
@@ -96,16 +97,16 @@ namespace EventAttendance.Pages
             if (_departmentId > 0)
             {
                 if (tblDepartment.update(dept))
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Department Updated Successfully."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Department Updated Successfully."));
                 else
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Updating Department."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Updating Department."));
             }
             else
             {
                 if (tblDepartment.insert(dept) > 0)
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Department Added Successfully."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Department Added Successfully."));
                 else
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Adding Department."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Adding Department."));
             }
             refreshDepartments();
         }

@@ -1,5 +1,6 @@
 using EventAttendance.Pages;
 using EventAttendanceDB = RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using MaterialDesignThemes.Wpf;
 using System;
@@ -89,8 +90,8 @@ namespace EventAttendance.Pages
             InitializeComponent();
             VM = new DlgViewModel(this);
             _event = eventObject;
-            // Only pattern 2 (days of week) stores DaysOfWeek.
-            if (eventObject.IsRecurringEvent && eventObject.RecurrencePatternID==2)// Days of week
+            // Only the weekly pattern (days of week) stores DaysOfWeek.
+            if (eventObject.IsRecurringEvent && eventObject.RecurrencePatternID==(int)enumRecurrencePattern.Weekly)// Days of week
                 BindSelectedWeekDays(eventObject.DaysOfWeek);
             initUI();
             
@@ -177,12 +178,12 @@ namespace EventAttendance.Pages
                     {
                         if ((!_event.IsEndAfterOccurrences && _event.EndByDate == null) )
                         {
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "End By Date should not empty."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "End By Date should not empty."));
                             return;
                         }
                         if ((!_event.IsEndAfterOccurrences && _event.EndByDate < _event.StartDate))
                         {
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "End By Date should not be less than Start Date."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "End By Date should not be less than Start Date."));
                             return;
                         }
                     }
@@ -201,7 +202,7 @@ namespace EventAttendance.Pages
                     // Equal start and end are rejected as well.
                     if (obj.StartDate>=obj.EndDate)
                     {
-                        ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Start Time must be less than End Time."));
+                        ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Start Time must be less than End Time."));
                         return;
                     }
 
@@ -210,12 +211,12 @@ namespace EventAttendance.Pages
                     // DaysOfWeek is stored as comma-separated DayOfWeek numbers, read back by
                     // BindSelectedWeekDays. Example: Mon and Wed gives "1,3". The last character
                     // removed is the trailing comma.
-                    if (obj.RecurrencePatternID == 2)
+                    if (obj.RecurrencePatternID == (int)enumRecurrencePattern.Weekly)
                     {
                         weekDaysList = getSelectedWeekDaysList();
                         if (weekDaysList.Count == 0)
                         {
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please select at least one day of the week."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please select at least one day of the week."));
                             return;
                         }
                         obj.DaysOfWeek = "";
@@ -253,17 +254,17 @@ namespace EventAttendance.Pages
                                     obj.EndDate = _objEventSchedule.EndTime;
                                 }
                                 EventAttendanceDB.tblEvent.update(obj);
-                                ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Event Updated successfully."));
+                                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Event Updated successfully."));
                                 _event = new clsEvent();
                                 (this.Tag as ModalWithPage).PageReturn(false);
                             }
                             else
-                                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Updating Tag."));
+                                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Updating Tag."));
                         }
                         else
                         {
                             string strEventCountMessage = "Already " + countOfCompletedSchedules.ToString() + " no of event schedules has been completed, so please select occurences more than " + countOfCompletedSchedules.ToString() + ".";
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, strEventCountMessage));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, strEventCountMessage));
                         }
                     }
                     else
@@ -290,13 +291,13 @@ namespace EventAttendance.Pages
                                 EventAttendanceDB.tblEvent.update(obj);
                             }
                             EventCalenderViewList.IsDataModified = true;
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Event Added successfully."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Event Added successfully."));
                             _event = new clsEvent();
 
                             (this.Tag as ModalWithPage).PageReturn(true);
                         }
                         else
-                            ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Adding Tag."));
+                            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Adding Tag."));
                     }
 
                     
@@ -336,7 +337,7 @@ namespace EventAttendance.Pages
                     if (rdoEndAfterOcurrences.IsChecked.Value == false)
                         EndByDate = (objEvent.EndByDate + objEvent.StartDate.TimeOfDay);
                     //DailyDaysUpdateValue
-                    if (objEvent.RecurrencePatternID == 1)//Days
+                    if (objEvent.RecurrencePatternID == (int)enumRecurrencePattern.Daily)//Days
                     {
                         for (int i = 0; ; i++)
                         {
@@ -358,7 +359,7 @@ namespace EventAttendance.Pages
                         EventAttendanceDB.tblEventSchedule.insert(objEventScheduleList);
                     }
                     //WeekDaysUpdateValue
-                    else if (objEvent.RecurrencePatternID == 2)//Days of week
+                    else if (objEvent.RecurrencePatternID == (int)enumRecurrencePattern.Weekly)//Days of week
                     {
                         List<int> weekDaysArray = getSelectedWeekDaysList();
                         DateTime currentDayTime = (DateTime.Now.Date + startDatetime.TimeOfDay);
@@ -446,7 +447,7 @@ namespace EventAttendance.Pages
                         EventAttendanceDB.tblEventSchedule.insert(objEventScheduleList);
                     }
                     //MonthUpdaateValues
-                    else if (objEvent.RecurrencePatternID == 3)//Every
+                    else if (objEvent.RecurrencePatternID == (int)enumRecurrencePattern.Monthly)//Every
                     {
                         int week = WeekOfMonthIndex(startDatetime);
                         int weekDay = (int)startDatetime.DayOfWeek;
@@ -565,7 +566,7 @@ namespace EventAttendance.Pages
                 // before the event row.
                 if (EventAttendanceDB.tblEventAttendance.isAnyAttendanceExistsForEvent(obj.ID) == true)
                 {
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Can't delete because there exists some attendance for this event."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Can't delete because there exists some attendance for this event."));
                 }
                 else
                 {
@@ -573,7 +574,7 @@ namespace EventAttendance.Pages
                     EventAttendanceDB.tblEventSchedule.delete(obj.ID);
                     EventAttendanceDB.tblEvent.delete(obj.ID);
                     EventCalenderViewList.IsDataModified = true;
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Event deleted successfully."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Event deleted successfully."));
                     (this.Tag as ModalWithPage).PageReturn(true);
                 }
             }
@@ -632,18 +633,18 @@ namespace EventAttendance.Pages
         private void cmb_RecurrencePattern_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             int id = ((clsRecurrencePattern)cmb_RecurrencePattern.SelectedItem).ID;
-            stkPanelWeekDays.Visibility = (id == 2) ? Visibility.Visible : Visibility.Collapsed;
-            stkPanelWeekDays.IsEnabled = (id == 2) ? true : false;
-            stkPanelMonthRecuuringType.Visibility = (id == 3) ? Visibility.Visible : Visibility.Collapsed;
+            stkPanelWeekDays.Visibility = (id == (int)enumRecurrencePattern.Weekly) ? Visibility.Visible : Visibility.Collapsed;
+            stkPanelWeekDays.IsEnabled = id == (int)enumRecurrencePattern.Weekly;
+            stkPanelMonthRecuuringType.Visibility = (id == (int)enumRecurrencePattern.Monthly) ? Visibility.Visible : Visibility.Collapsed;
             DateTime date = Convert.ToDateTime(dtpStartDate.Text);
             int week = WeekOfMonthIndex(date);
             rdoOnDateOfEachMonth.Content = "On " + Convert.ToDateTime(dtpStartDate.Text).Day.ToString() + " of each month";
             rdoOEveryCurrentDay.Content = "On every " + weekString[week] + " " + Convert.ToDateTime(dtpStartDate.Text).DayOfWeek.ToString();
-            if (id == 1)//Day
+            if (id == (int)enumRecurrencePattern.Daily)//Day
                 txtRepeateAfterText.Text = "Day(s)";
-            else if (id == 2)//Week
+            else if (id == (int)enumRecurrencePattern.Weekly)//Week
                 txtRepeateAfterText.Text = "Weeks(s)";
-            else if (id == 3)//Month
+            else if (id == (int)enumRecurrencePattern.Monthly)//Month
                 txtRepeateAfterText.Text = "Month(s)";
             else //Year
                 txtRepeateAfterText.Text = "Year(s)";

@@ -1,5 +1,6 @@
 using RenriNor;
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.Collections.Generic;
 using System.Windows;
@@ -49,7 +50,7 @@ namespace EventAttendance.Pages
             }
             else
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please select event to register."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please select event to register."));
             }
 
         }

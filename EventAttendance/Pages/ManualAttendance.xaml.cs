@@ -1,4 +1,5 @@
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System;
 using System.Collections.Generic;
@@ -190,7 +191,7 @@ namespace EventAttendance.Pages
         {
             if (_selectedSchedule == null)
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please select an event schedule."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please select an event schedule."));
                 return;
             }
 
@@ -209,12 +210,12 @@ namespace EventAttendance.Pages
 
             if (listAttendance.Count == 0)
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please select attendees to mark present."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please select attendees to mark present."));
                 return;
             }
 
             tblEventAttendance.insert(listAttendance);
-            ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, listAttendance.Count + " attendee(s) marked present."));
+            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, listAttendance.Count + " attendee(s) marked present."));
             loadSchedules();
             loadAttendees();
         }

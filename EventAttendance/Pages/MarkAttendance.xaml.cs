@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Data;
 using EventAttendanceDB = RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.Windows.Threading;
 using System.Configuration;
@@ -221,7 +222,7 @@ namespace EventAttendance.Pages
             {
                 // Any exception ends the polling loop for this page; it is logged and shown.
                 Helper.AddLog("MarkAttendance", "MonitorAttendance", ex.Message);
-                Dispatcher.Invoke(new Action(() => ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "The RFID reader stopped reading cards: " + ex.Message))));
+                Dispatcher.Invoke(new Action(() => ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "The RFID reader stopped reading cards: " + ex.Message))));
             }
         }
 

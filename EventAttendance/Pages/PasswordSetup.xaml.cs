@@ -1,4 +1,5 @@
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.Windows;
 using System.Windows.Controls;
@@ -43,7 +44,7 @@ namespace EventAttendance.Pages
         {
             if (string.IsNullOrWhiteSpace(txtUserName.Text) || string.IsNullOrEmpty(txtPassword.Password))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please enter user name and password."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please enter user name and password."));
                 return;
             }
             // Stored as typed, as Login compares it.
@@ -52,7 +53,7 @@ namespace EventAttendance.Pages
             _userInfo.ConfirmPassword = txtConfirmPassword.Password;
             if (_userInfo.Password != _userInfo.ConfirmPassword)
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Password and Confirm Password do not match."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Password and Confirm Password do not match."));
                 return;
             }
 
@@ -62,7 +63,7 @@ namespace EventAttendance.Pages
                 ApplicationSetup.insert(_userInfo);
             // PasswordVerification checks the password against the signed-in user name.
             GlobalClass.UserName = _userInfo.UserName;
-            ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "User name and password saved successfully."));
+            ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "User name and password saved successfully."));
             (this.Tag as ModalWithPage).PageReturn(true);
         }
 

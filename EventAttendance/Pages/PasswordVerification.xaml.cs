@@ -1,5 +1,6 @@
 using EventAttendance.Properties;
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System;
 using System.Windows;
@@ -31,11 +32,11 @@ namespace EventAttendance.Pages
                     // reopening it.
                     if (result)
                     {
-                        ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Your application database has been reset."));
+                        ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Your application database has been reset."));
                     }
                     else
                     {
-                        ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Your application database has not been reset, please try again."));
+                        ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Your application database has not been reset, please try again."));
                     }
 
                     (this.Tag as ModalWithPage).PageReturn(true);
@@ -43,7 +44,7 @@ namespace EventAttendance.Pages
                 else
                 {
                     // A wrong password leaves the page open for another try.
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please enter valid password."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please enter valid password."));
                 }
             }
             catch (Exception)

@@ -1,4 +1,5 @@
 using RenriNor.EventAttendanceDB;
+using RenriNor.Enums;
 using RenriNor.Model;
 using System.ComponentModel;
 using System.Windows;
@@ -86,13 +87,13 @@ namespace EventAttendance.Pages
             string name = txtName.Text.Trim();
             if (string.IsNullOrEmpty(name))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Please enter tag name."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Please enter tag name."));
                 return;
             }
             // Only active tags count as duplicates, and the tag being edited is left out.
             if (tblTag.IsTagExist(name, _tagId))
             {
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Tag \"" + name + "\" already exists."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Tag \"" + name + "\" already exists."));
                 return;
             }
 
@@ -100,16 +101,16 @@ namespace EventAttendance.Pages
             if (_tagId > 0)
             {
                 if (tblTag.update(tag))
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Tag Updated Successfully."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Tag Updated Successfully."));
                 else
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Updating Tag."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Updating Tag."));
             }
             else
             {
                 if (tblTag.insert(tag) > 0)
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Tag Added Successfully."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Tag Added Successfully."));
                 else
-                    ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Adding Tag."));
+                    ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Adding Tag."));
             }
             refreshTags();
         }
@@ -121,9 +122,9 @@ namespace EventAttendance.Pages
                 return;
             tag.Active = 0;
             if (tblTag.update(tag))
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(1, "Tag Deactivated Successfully."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.SuccessMsg, "Tag Deactivated Successfully."));
             else
-                ModalWithPage.ShowModalWithPage(new CustomMessageBox(2, "Some error occurred while Updating Tag."));
+                ModalWithPage.ShowModalWithPage(new CustomMessageBox((int)enumMessageType.ErrorMsg, "Some error occurred while Updating Tag."));
             refreshTags();
         }
         #endregion

@@ -127,7 +127,7 @@ namespace EventAttendance.PrintHelper
 
                         switch (element.type)
                         {
-                            case 1:
+                            case (int)RenriNor.Model.enumElement.IMAGE:
                                 if (control is System.Windows.Controls.ContentControl)
                                 {
                                     System.Windows.Controls.Image image = (System.Windows.Controls.Image)(control as System.Windows.Controls.ContentControl).Content;
@@ -144,8 +144,8 @@ namespace EventAttendance.PrintHelper
                                     image.Source = bitmapImage;
                                 }
                                 break;
-                            case 2: // Barcode
-                            case 3: // QRCode
+                            case (int)RenriNor.Model.enumElement.BARCODE:
+                            case (int)RenriNor.Model.enumElement.QRCODE:
                                 if (control is System.Windows.Controls.ContentControl)
                                 {
                                     System.Windows.Controls.Image image = (System.Windows.Controls.Image)(control as System.Windows.Controls.ContentControl).Content;
@@ -155,7 +155,7 @@ namespace EventAttendance.PrintHelper
                                     // Barcode content is upper-cased because CODE_39 encodes only
                                     // upper-case letters; QR content is upper-cased as well.
                                     image.Source = GetBarcode(element.content.ToUpper(), (int)element.height,
-                                        element.type == 2 ? ZXing.BarcodeFormat.CODE_39 : ZXing.BarcodeFormat.QR_CODE,
+                                        element.type == (int)RenriNor.Model.enumElement.BARCODE ? ZXing.BarcodeFormat.CODE_39 : ZXing.BarcodeFormat.QR_CODE,
                                         out barcodeWidth);
 
                                     // The image width is taken from the rendered bitmap, so a
@@ -315,7 +315,7 @@ namespace EventAttendance.PrintHelper
 
             PaperSize paperSize = new PaperSize
             {
-                RawKind = 70,
+                RawKind = (int)PaperKind.A6,
                 Height = 148,
                 Width = 105
             };
