@@ -27,7 +27,7 @@ namespace EventAttendance.Pages
                 if (isAdminLogin)
                 {
                     // All stored data is wiped, and only after the password check has passed.
-                    bool result = ApplicationSetup.resetAllAplicationData();
+                    bool result = ApplicationSetup.resetAllApplicationData();
                     // The page closes after either outcome, so retrying a failed reset means
                     // reopening it.
                     if (result)

@@ -85,7 +85,7 @@ namespace RenriNor.EventAttendanceDB
             }
         }
 
-        public static bool resetAllAplicationData()
+        public static bool resetAllApplicationData()
         {
             String SQL = @"DELETE FROM eventAttendance;
                                 DELETE FROM eventSchedule;

@@ -282,17 +282,17 @@ namespace RenriNor.EventAttendanceDB
             }
             if (tags != null && tags.Count > 0)
             {
-                string t = "";
-                foreach (var i in tags)
+                string tagIds = "";
+                foreach (var tagId in tags)
                 {
-                    t += i.ToString() + ",";
+                    tagIds += tagId.ToString() + ",";
                 }
                 // Drops the trailing comma, e.g. tags 4 and 7 give "4,7". The values are ints, so
                 // the list holds only digits and commas.
-                t = t.Remove(t.Length - 1);
+                tagIds = tagIds.Remove(tagIds.Length - 1);
                 // Filtering on the joined tag column keeps attendees that have any one of the
                 // listed tags.
-                builder.Where("et.TagID in (" + t + ")");
+                builder.Where("et.TagID in (" + tagIds + ")");
             }
             // Null or non-positive department IDs mean no department filter.
             if (deptId.HasValue && deptId > 0)
@@ -349,13 +349,13 @@ namespace RenriNor.EventAttendanceDB
             }
             if (tags != null && tags.Count > 0)
             {
-                string t = "";
-                foreach (var i in tags)
+                string tagIds = "";
+                foreach (var tagId in tags)
                 {
-                    t += i.ToString() + ",";
+                    tagIds += tagId.ToString() + ",";
                 }
-                t = t.Remove(t.Length - 1);
-                builder.Where("et.TagID in (" + t + ")");
+                tagIds = tagIds.Remove(tagIds.Length - 1);
+                builder.Where("et.TagID in (" + tagIds + ")");
             }
             if (deptId.HasValue && deptId > 0)
                 builder.Where("e.DepartmentID = " + deptId);

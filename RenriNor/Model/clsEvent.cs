@@ -54,11 +54,10 @@ namespace RenriNor.Model
     }
     public class clsEvent: BaseEvent
     {
-        
-/// <summary>
-/// These members are declared on the subclass and are not part of BaseEvent.
-/// </summary>
-public bool IsEndByDate { get; set; }
+        /// <summary>
+        /// These members are declared on the subclass and are not part of BaseEvent.
+        /// </summary>
+        public bool IsEndByDate { get; set; }
         public DateTime? ScheduleStartTime { get; set; }
         public DateTime? ScheduleEndTime { get; set; }
         private clsEventTag eventTag = new clsEventTag();

@@ -48,7 +48,7 @@ namespace EventAttendance.Tests
             var schedule = TestDatabase.AddEventWithSchedule("Gala", DateTime.Now, DateTime.Now.AddHours(1));
             tblEventAttendance.insert(new clsEventAttendance { EventID = schedule.EventID, AttendeeID = (int)attendee.ID, EventScheduleID = schedule.ID, TimeIn = DateTime.Now });
 
-            Assert.True(ApplicationSetup.resetAllAplicationData());
+            Assert.True(ApplicationSetup.resetAllApplicationData());
 
             Assert.Equal(0, tblAttendee.countOfExistingAllAttendees());
             Assert.Equal(0, tblDepartment.count());
