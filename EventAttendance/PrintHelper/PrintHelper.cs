@@ -106,8 +106,6 @@ namespace EventAttendance.PrintHelper
                 if (textXML.IndexOf("$Date", StringComparison.InvariantCultureIgnoreCase) > -1)
                     strFields.Add("Date");
 
-                List<TableRowGroup> wrappedGroup = new List<TableRowGroup>();
-
                 int k = 0;
                 for (int i = 0; i < attendees.Count; i++)
                 {

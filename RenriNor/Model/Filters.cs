@@ -1,6 +1,6 @@
 namespace RenriNor.Model
 {
-    public class FIlters
+    public class Filters
     {
         public enum FilterAttendeesBy
         {
